@@ -1,0 +1,12 @@
+/*
+ * Declares an empty class with only a parameterless constructor.
+ */
+namespace Acquaint.Native.Droid.WebServices
+{
+	public class TokenExpiredException
+	{
+		public TokenExpiredException ()
+		{
+		}
+	}
+}
