@@ -8,7 +8,7 @@ using Android.Widget;
 
 
 using Com.Obvavel.V2.Network;
-using Com.Obvavel.V2.Network.HttpConnector;
+using static Com.Obvavel.V2.Network.HttpConnector;
 
 namespace Acquaint.Native.Droid.Tasks.Camera.Obvavel
 {
