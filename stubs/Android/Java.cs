@@ -1,0 +1,104 @@
+// Stands in for Mono.Android's Java.Lang peers and Android.Runtime glue: plain managed objects, no JNI.
+using System;
+
+namespace Android.Runtime
+{
+    public interface IJavaObject : IDisposable { IntPtr Handle { get; } }
+    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
+    public sealed class RegisterAttribute : Attribute
+    {
+        public RegisterAttribute(string name) { Name = name; }
+        public RegisterAttribute(string name, string signature, string connector) { Name = name; Signature = signature; Connector = connector; }
+        public string Name { get; }
+        public string Signature { get; set; }
+        public string Connector { get; set; }
+        public bool DoNotGenerateAcw { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
+    public sealed class GeneratedEnumAttribute : Attribute { }
+
+    public class RaiseThrowableEventArgs : EventArgs
+    {
+        public RaiseThrowableEventArgs(Exception e) { Exception = e; }
+        public Exception Exception { get; }
+        public bool Handled { get; set; }
+    }
+
+    public static class AndroidEnvironment
+    {
+        /// <summary>Raised for an exception that escapes work on the main loop; Handled=true keeps it from being reported as a crash.</summary>
+        public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
+
+        internal static bool Raise(Exception e)
+        {
+            var args = new RaiseThrowableEventArgs(e);
+            UnhandledExceptionRaiser?.Invoke(null, args);
+            return args.Handled;
+        }
+    }
+}
+
+namespace Java.Lang
+{
+    public class Object : Android.Runtime.IJavaObject
+    {
+        static long next;
+        readonly IntPtr handle = new IntPtr(System.Threading.Interlocked.Increment(ref next));
+        public IntPtr Handle => handle;
+        public virtual void Dispose() { }
+
+        public static implicit operator Object(int value) => new Integer(value);
+        public static implicit operator Object(string value) => value == null ? null : new String(value);
+        public static explicit operator int(Object value) => ((Integer)value).IntValue();
+        public static explicit operator string(Object value) => value?.ToString();
+    }
+
+    public sealed class Void : Object { Void() { } }
+
+    public sealed class Integer : Object
+    {
+        readonly int value;
+        public Integer(int value) { this.value = value; }
+        public int IntValue() => value;
+        public override string ToString() => value.ToString();
+        public override bool Equals(object o) => o is Integer i && i.value == value;
+        public override int GetHashCode() => value;
+    }
+
+    public sealed class String : Object
+    {
+        readonly string value;
+        public String(string value) { this.value = value; }
+        public override string ToString() => value;
+        public override bool Equals(object o) => o is String s && s.value == value;
+        public override int GetHashCode() => value.GetHashCode();
+    }
+
+    public sealed class Double : Object
+    {
+        readonly double value;
+        public Double(double value) { this.value = value; }
+        public double DoubleValue() => value;
+        public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        public override bool Equals(object o) => o is Double d && d.value.Equals(value);
+        public override int GetHashCode() => value.GetHashCode();
+    }
+
+    public class RuntimeException : System.Exception
+    {
+        public RuntimeException(string message) : base(message) { }
+    }
+
+    /// <summary>A background thread; Dispose drops the peer only, the thread goes on as on Android.</summary>
+    public class Thread : Object
+    {
+        readonly System.Threading.Thread thread;
+        public Thread(Action run) { thread = new System.Threading.Thread(() => run()) { IsBackground = true }; }
+        public void Start() => thread.Start();
+        public bool IsAlive => thread.IsAlive;
+        public static void Sleep(long millis) => System.Threading.Thread.Sleep(TimeSpan.FromMilliseconds(millis));
+    }
+}
