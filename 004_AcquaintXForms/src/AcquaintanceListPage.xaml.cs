@@ -199,7 +199,7 @@ namespace Acquaint.XForms
 
             }
 
-            string myurl = "http://directory.example/wp-json/wp/v2/entity/?" + search_str;
+            string myurl = Settings.DirectoryURL + "/wp-json/wp/v2/entity/?" + search_str;
             JsonValue jsonDoc;
             // Send the request to the server and wait for the response:
             jsonDoc = await FetchJsonData(myurl);

@@ -96,7 +96,7 @@ namespace Java.Lang
     public class Thread : Object
     {
         readonly System.Threading.Thread thread;
-        public Thread(Action run) { thread = new System.Threading.Thread(() => run()) { IsBackground = true }; }
+        public Thread(Action run) { thread = new System.Threading.Thread(() => { try { run(); } catch (System.Exception e) { Android.Host.DeviceHost.Crash(e); } }) { IsBackground = true }; }
         public void Start() => thread.Start();
         public bool IsAlive => thread.IsAlive;
         public static void Sleep(long millis) => System.Threading.Thread.Sleep(TimeSpan.FromMilliseconds(millis));

@@ -14,6 +14,6 @@ namespace Acquaint.Models
     public class Note
     {
         public string content { get; set; }
-        public DateTime createdAt { get; set; }
+        [Newtonsoft.Json.JsonConverter(typeof(Acquaint.Models.Converters.MircosecondEpochConverter))] public DateTime createdAt { get; set; }
     }
 }

@@ -56,8 +56,8 @@ namespace Acquaint.Models.Job
         public JobTaskType type { get; set; }
         public JobTaskStatus status { get; set; }
         public List<JobImage> images { get; set; }
-        public DateTime? startedAt { get; set; }
-        public DateTime? completedAt { get; set; }
+        [Newtonsoft.Json.JsonConverter(typeof(Acquaint.Models.Converters.MircosecondEpochConverter))] public DateTime? startedAt { get; set; }
+        [Newtonsoft.Json.JsonConverter(typeof(Acquaint.Models.Converters.MircosecondEpochConverter))] public DateTime? completedAt { get; set; }
 
         public JobImage GetJobImage(string imageTmpID)
         {
@@ -80,8 +80,8 @@ namespace Acquaint.Models.Job
         public string name { get; set; }
         public string customerName { get; set; }
         public JobStatus currentStatus { get; set; }
-        public DateTime dueDate { get; set; }
-        public DateTime? startedAt { get; set; }
+        [Newtonsoft.Json.JsonConverter(typeof(Acquaint.Models.Converters.MircosecondEpochConverter))] public DateTime dueDate { get; set; }
+        [Newtonsoft.Json.JsonConverter(typeof(Acquaint.Models.Converters.MircosecondEpochConverter))] public DateTime? startedAt { get; set; }
         public string mainImageURL { get; set; }
         public JobAddress address { get; set; }
         public JobLatLng latLng { get; set; }

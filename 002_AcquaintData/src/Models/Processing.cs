@@ -29,7 +29,7 @@ namespace Acquaint.Models.Processing
         public string id { get; set; }
         public string jobTmpId { get; set; }
         public string jobName { get; set; }
-        public DateTime createdAt { get; set; } = DateTime.Now;
+        [Newtonsoft.Json.JsonConverter(typeof(Acquaint.Models.Converters.MircosecondEpochConverter))] public DateTime createdAt { get; set; } = DateTime.Now;
         public List<JobNetworkItem> networkItems { get; set; }
 
         /// <summary>Appends at the end of the queue, even when an item with the same id is queued.</summary>

@@ -80,6 +80,7 @@ namespace Acquaint.Native.Droid.WebService
             }
            
             // The body is deserialised whatever the HTTP status code is.
+            if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized) throw new Acquaint.Native.Droid.WebServices.TokenExpiredException();
             return JsonConvert.DeserializeObject<ClassType>(await response.Content.ReadAsStringAsync());
 		}
 
@@ -119,6 +120,7 @@ namespace Acquaint.Native.Droid.WebService
                 result = await client.PostAsync(new Uri(url), content);
             }
             // As in Get, the body is deserialised regardless of the HTTP status code.
+            if (!isAuthAttempt && result.StatusCode == System.Net.HttpStatusCode.Unauthorized) throw new Acquaint.Native.Droid.WebServices.TokenExpiredException();
             return JsonConvert.DeserializeObject<ClassType>(await result.Content.ReadAsStringAsync());
 
         }

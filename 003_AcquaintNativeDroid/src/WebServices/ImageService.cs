@@ -98,7 +98,7 @@ namespace Acquaint.Native.Droid.WebServices
 
         private string GetFilePath(string name)
         {
-            return System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), name);
+            return System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData, System.Environment.SpecialFolderOption.Create), name);
         }
 
         /// <summary>

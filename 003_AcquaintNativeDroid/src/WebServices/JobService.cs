@@ -77,6 +77,7 @@ namespace Acquaint.Native.Droid.WebServices
             {
                 syncResponse = await Post<SynchroniseJobsResponse>($"/synchronisejobs", request);
             }
+            catch (TokenExpiredException) { throw; }
             catch (Exception)
             {
                 return false;

@@ -3,7 +3,7 @@
  */
 namespace Acquaint.Native.Droid.WebServices
 {
-	public class TokenExpiredException
+	public class TokenExpiredException : System.Exception
 	{
 		public TokenExpiredException ()
 		{

@@ -24,6 +24,7 @@ using Acquaint.Native.Droid.WebServices;
 using Android.Support.V7.Widget;
 using Android.Support.V7.Widget.Helper;
 using FFImageLoading;
+using ImageService = FFImageLoading.ImageService;
 using FFImageLoading.Work;
 using FFImageLoading.Views;
 using Android.Text.Method;

@@ -22,6 +22,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using FFImageLoading;
+using ImageService = FFImageLoading.ImageService;
 using FFImageLoading.Views;
 using Android.Support.V4.Widget;
 using Acquaint.Models.Job;

@@ -18,6 +18,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using FFImageLoading;
+using ImageService = FFImageLoading.ImageService;
 using static Android.Support.V7.Widget.RecyclerView;
 using System.Threading.Tasks;
 using Acquaint.Models.Job;
@@ -32,6 +33,7 @@ using System.Linq;
 
 namespace Acquaint.Native.Droid.Fragments.Jobs
 {
+    using Settings = Acquaint.Util.Settings;
     [Activity]
     public class PropertyImageListActivity : AppCompatActivity
     {

@@ -5,6 +5,10 @@
  */
 using Android.OS;
 
+using Microsoft.Practices.ServiceLocation;
+
+using Acquaint.Common.Droid.Camera;
+
 using Com.Obvavel.V2.Network;
 using static Com.Obvavel.V2.Network.HttpConnector;
 
@@ -12,11 +16,13 @@ namespace Acquaint.Native.Droid.Tasks.Camera.Obvavel
 {
     public class ShootTask : AsyncTask<Java.Lang.Void, Java.Lang.Void, ShootResult>
     {
+        private IObvavelCameraWrapperService _ObvavelCameraService = ServiceLocator.Current.GetInstance<IObvavelCameraWrapperService>();
+
         public ShootTask() { }
 
         protected override ShootResult RunInBackground(params Java.Lang.Void[] @params)
         {
-            return null;
+            return _ObvavelCameraService.TakePicture(new CaptureListener());
         }
 
         class CaptureListener : Java.Lang.Object, IHttpEventListener
