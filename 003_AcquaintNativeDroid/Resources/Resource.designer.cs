@@ -95,18 +95,17 @@ namespace Acquaint.Native.Droid
             public const int txtHiveURL = 0x7f020052;
             public const int txtHiveURLHeading = 0x7f020053;
             public const int txtHotspotName = 0x7f020054;
-            public const int txtHotspotPhotoName = 0x7f020055;
-            public const int txtImageCacheDurationHours = 0x7f020056;
-            public const int txtImageCacheDurationHoursHeading = 0x7f020057;
-            public const int txtJobName = 0x7f020058;
-            public const int txtJobTitle = 0x7f020059;
-            public const int txtLoading = 0x7f02005a;
-            public const int txtLoginMessage = 0x7f02005b;
-            public const int txtName = 0x7f02005c;
-            public const int txtPassword = 0x7f02005d;
-            public const int txtPhone = 0x7f02005e;
-            public const int txtPhotoName = 0x7f02005f;
-            public const int txtUsername = 0x7f020060;
+            public const int txtImageCacheDurationHours = 0x7f020055;
+            public const int txtImageCacheDurationHoursHeading = 0x7f020056;
+            public const int txtJobName = 0x7f020057;
+            public const int txtJobTitle = 0x7f020058;
+            public const int txtLoading = 0x7f020059;
+            public const int txtLoginMessage = 0x7f02005a;
+            public const int txtName = 0x7f02005b;
+            public const int txtPassword = 0x7f02005c;
+            public const int txtPhone = 0x7f02005d;
+            public const int txtPhotoName = 0x7f02005e;
+            public const int txtUsername = 0x7f02005f;
         }
         public partial class Layout
         {
@@ -134,7 +133,6 @@ namespace Acquaint.Native.Droid
             public const int card_job_image = 0x7f030016;
             public const int fenlaria_capture_360_photo_activity = 0x7f030017;
             public const int fragment_job_contact = 0x7f030018;
-            public const int row_hotspot_photo = 0x7f030019;
         }
         public partial class String
         {

@@ -397,6 +397,8 @@ namespace Acquaint.Native.Droid.WebServices
             {
                 return false;
             }
+            job.currentStatus = JobStatus.COMPLETED;
+            await GetJobDataSource().UpdateItem(job);
 
             JobNetworkGroup networkGroup = new JobNetworkGroup();
             networkGroup.id = Guid.NewGuid().ToString();
@@ -468,6 +470,9 @@ namespace Acquaint.Native.Droid.WebServices
             }
             catch (Exception)
             {
+                // Counts the failed attempt on the item at the head of the queue; the service retries it on its next pass.
+                var failedItem = jobNetworkGroup.networkItems != null && jobNetworkGroup.networkItems.Count > 0 ? jobNetworkGroup.networkItems[0] : null;
+                if (failedItem != null) { failedItem.attemptCount++; failedItem.status = JobNetworkItem.Status.Failed; await GetJobNetworkGroupDataSource().UpdateItem(jobNetworkGroup); }
                 return false;
             }
 
@@ -529,6 +534,7 @@ namespace Acquaint.Native.Droid.WebServices
             {
                 jobNetworkGroup.removeNetworkItem(jobNetworkItem.id);
             }
+            else throw new Exceptions.WebRequestException("The server did not accept " + jobNetworkItem.name);
             return jobNetworkGroup;
         }
 
