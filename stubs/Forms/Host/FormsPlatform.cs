@@ -65,6 +65,8 @@ namespace Forms.Host
                     if (top == shown) return false;
                     shown?.SendDisappearing();
                     shown = top;
+                    // A shown page is on the platform: its pending alerts and sheets go out.
+                    if (top != null) top.IsPlatformEnabled = true;
                     top?.SendAppearing();
                     return true;
                 });

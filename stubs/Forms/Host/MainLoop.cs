@@ -33,7 +33,7 @@ namespace Forms.Host
             Exception error = null;
             Enqueue(() => { try { d(state); } catch (Exception e) { error = e; } finally { done.Set(); } });
             done.Wait();
-            if (error != null) throw error;
+            if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
         }
         public override SynchronizationContext CreateCopy() => this;
         // async void methods (event handlers, OnAppearing) report their start and end here.
