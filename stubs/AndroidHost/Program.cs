@@ -18,13 +18,13 @@ namespace AndroidHost
                 return 2;
             }
             DeviceHost.Start(typeof(Acquaint.Native.Droid.SplashActivity).Assembly, appDir);
-            Console.Write(DeviceHost.Execute("screen"));
+            Console.WriteLine(DeviceHost.Execute("screen"));
             for (string line; (line = Console.ReadLine()) != null;)
             {
                 line = line.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
                 if (line.Equals("quit", StringComparison.OrdinalIgnoreCase)) break;
-                Console.Write("> " + line + "\n" + DeviceHost.Execute(line));
+                Console.WriteLine("> " + line + "\n" + DeviceHost.Execute(line));
                 Console.Out.Flush();
             }
             DeviceHost.Stop();

@@ -1,5 +1,5 @@
 /*
- * Declares an empty LivePreviewTask class with only a parameterless constructor.
+ * Declares a LivePreviewTask that opens the camera's live preview and feeds it to an MJpegView.
  */
 using Android.Graphics;
 using Android.OS;

@@ -1,5 +1,5 @@
 /*
- * Declares an AsyncTask for a THETA camera shot, whose background step returns null. A nested HTTP
+ * Declares an AsyncTask for a THETA camera shot, whose background step takes the picture. A nested HTTP
  * event listener records the ID of the latest captured file when the camera reports a changed
  * object.
  */
