@@ -200,7 +200,8 @@ namespace Android.Widget
             OnMain(Rebuild);
         }
 
-        static void OnMain(Action a) { if (MainLoop.Instance.IsCurrent) a(); else MainLoop.Instance.Enqueue(a); }
+        // Like a layout pass, rows are bound after the current message, never inside SetAdapter or a notify.
+        static void OnMain(Action a) => MainLoop.Instance.Enqueue(a);
 
         void Rebuild()
         {
@@ -278,7 +279,8 @@ namespace Android.Support.V7.Widget
         public void SetItemAnimator(Java.Lang.Object animator) { }
         public bool HasFixedSize { get; set; }
 
-        static void OnMain(Action a) { if (MainLoop.Instance.IsCurrent) a(); else MainLoop.Instance.Enqueue(a); }
+        // Like a layout pass, rows are bound after the current message, never inside SetAdapter or a notify.
+        static void OnMain(Action a) => MainLoop.Instance.Enqueue(a);
 
         void Rebind()
         {
