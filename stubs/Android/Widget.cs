@@ -196,12 +196,18 @@ namespace Android.Widget
         public void SetAdapter(IExpandableListAdapter listAdapter)
         {
             adapter = (BaseExpandableListAdapter)listAdapter;
-            adapter.Changed += () => OnMain(Rebuild);
-            OnMain(Rebuild);
+            adapter.Changed += RequestLayout;
+            RequestLayout();
         }
 
-        // Like a layout pass, rows are bound after the current message, never inside SetAdapter or a notify.
-        static void OnMain(Action a) => MainLoop.Instance.Enqueue(a);
+        // Like a layout pass, rows are bound once after the current message, never inside SetAdapter or a notify.
+        bool layoutPending;
+        void RequestLayout()
+        {
+            if (layoutPending) return;
+            layoutPending = true;
+            MainLoop.Instance.Enqueue(() => { layoutPending = false; Rebuild(); });
+        }
 
         void Rebuild()
         {
@@ -272,15 +278,21 @@ namespace Android.Support.V7.Widget
         public void SetAdapter(Adapter a)
         {
             adapter = a;
-            a.Changed += () => OnMain(Rebind);
-            OnMain(Rebind);
+            a.Changed += RequestLayout;
+            RequestLayout();
         }
         public Adapter GetAdapter() => adapter;
         public void SetItemAnimator(Java.Lang.Object animator) { }
         public bool HasFixedSize { get; set; }
 
-        // Like a layout pass, rows are bound after the current message, never inside SetAdapter or a notify.
-        static void OnMain(Action a) => MainLoop.Instance.Enqueue(a);
+        // Like a layout pass, rows are bound once after the current message, never inside SetAdapter or a notify.
+        bool layoutPending;
+        void RequestLayout()
+        {
+            if (layoutPending) return;
+            layoutPending = true;
+            MainLoop.Instance.Enqueue(() => { layoutPending = false; Rebind(); });
+        }
 
         void Rebind()
         {

@@ -179,8 +179,8 @@ namespace Acquaint.Native.Droid.WebServices
         }
 
         /// <summary>
-        /// Removes an image and every hotspot on the task that links to it, then saves the job.
-        /// Also returns true when the task is not found.
+        /// Removes an image, its files and every hotspot on the task that links to it, then saves
+        /// the job. Also returns true when the task is not found.
         /// </summary>
         public async Task<bool> DeleteImageFromTask(string jobTmpID, string taskTmpID, String imageTmpID)
         {
@@ -208,6 +208,7 @@ namespace Acquaint.Native.Droid.WebServices
 
 
                     if (task.images[i].tmpID.Equals(imageTmpID)) {
+                        await GetImageService().DeleteImage(task.images[i]);
                         task.images.RemoveAt(i);
                     }
                 }
