@@ -8,12 +8,12 @@ namespace Acquaint.Tests
 {
     public class DirectoryAppTests : IDisposable
     {
-        readonly PythonServer directory;
+        readonly StandInServer directory;
         readonly FormsHost app;
 
         public DirectoryAppTests()
         {
-            directory = new PythonServer("stubs/directory/directory_server.py", "--data", "{root}/stubs/directory/entities.json");
+            directory = new StandInServer("stubs/directory/directory_server.py", "--data", "{root}/stubs/directory/entities.json");
             Settings.DirectoryURL = "http://localhost:" + directory.Port;
             Settings.DataPartitionPhrase = "phrase";
             app = FormsHost.Start();

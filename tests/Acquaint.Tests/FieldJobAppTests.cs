@@ -9,16 +9,19 @@ namespace Acquaint.Tests
 {
     public class FieldJobAppTests : IDisposable
     {
-        readonly PythonServer hive;
+        readonly StandInServer hive;
+        StandInServer camera;
 
         public FieldJobAppTests()
         {
-            hive = new PythonServer("stubs/hive/hive_server.py", "--data", "{root}/stubs/hive/hive_data.json", "--state", "{state}");
+            // Each test starts on a fresh device: its own settings, jobs and photos.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Isolation.Home, Guid.NewGuid().ToString("N")));
+            hive = new StandInServer("stubs/hive/hive_server.py", "--data", "{root}/stubs/hive/hive_data.json", "--state", "{state}");
             Settings.HiveURL = "http://localhost:" + hive.Port;
             DeviceHost.Start(typeof(Acquaint.Native.Droid.SplashActivity).Assembly, AppContext.BaseDirectory);
         }
 
-        public void Dispose() { DeviceHost.Stop(); hive.Dispose(); }
+        public void Dispose() { DeviceHost.Stop(); hive.Dispose(); camera?.Dispose(); }
 
         string LogIn(string user, string password)
         {
@@ -27,6 +30,30 @@ namespace Acquaint.Tests
             DeviceHost.Execute("type txtPassword " + password);
             DeviceHost.Execute("tap btnLogin");
             return DeviceHost.Execute("wait 2");
+        }
+
+        // From login to the first task's photo list, with the camera stand-in running.
+        void OpenTaskPhotos()
+        {
+            camera = new StandInServer("CameraServer.dll", "--store", "{state}");
+            Settings.CameraAddress = "localhost:" + camera.Port;
+            LogIn("alice", "alice123");
+            DeviceHost.Execute("tap btnRefreshJobs");
+            DeviceHost.Execute("wait 2");
+            DeviceHost.Execute("row rvJobs 0");
+            DeviceHost.Execute("tap JobTaskRow_ActionBtn");
+            Assert.Contains("activity: PropertyImageListActivity", DeviceHost.Execute("wait 1"));
+        }
+
+        string Capture(string name)
+        {
+            DeviceHost.Execute("tap fab_new_photo");
+            Assert.Contains("ev_seek_bar", DeviceHost.Execute("wait 3"));
+            DeviceHost.Execute("tap btn_take_picture");
+            Assert.Contains("activity: Edit360PhotoActivity", DeviceHost.Execute("wait 6"));
+            DeviceHost.Execute("type ConfirmPhotoNameField " + name);
+            DeviceHost.Execute("tap SaveBtn");
+            return DeviceHost.Execute("wait 1");
         }
 
         [Fact]
@@ -51,7 +78,7 @@ namespace Acquaint.Tests
             Assert.Contains("NOT_STARTED", detail);
             DeviceHost.Execute("tap JobTaskRow_ActionBtn");
             DeviceHost.Execute("wait 1");
-            var stored = File.ReadAllText(Directory.GetFiles(Isolation.Home, "jobs.json", SearchOption.AllDirectories)[0]);
+            var stored = File.ReadAllText(Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "jobs.json", SearchOption.AllDirectories)[0]);
             Assert.Contains("IN_PROGRESS", stored);
         }
 
@@ -62,6 +89,39 @@ namespace Acquaint.Tests
             hive.Dispose();
             DeviceHost.Start(typeof(Acquaint.Native.Droid.SplashActivity).Assembly, AppContext.BaseDirectory);
             Assert.Contains("activity: JobsActivity", LogIn("alice", "alice123"));
+        }
+
+        [Fact]
+        public void CapturedPhotoArrivesWithItsThumbnailInTheListAndIsDeleted()
+        {
+            OpenTaskPhotos();
+            var list = Capture("Kitchen");
+            Assert.Contains("title_image TextView \"Kitchen\"", list);
+            var thumb = System.Text.RegularExpressions.Regex.Match(list, @"file:(\S+)_thumb\.jpg 400x200").Groups[1].Value;
+            Assert.True(File.Exists(thumb + ".jpg") && File.Exists(thumb + "_thumb.jpg"));
+            DeviceHost.Execute("tap fab_delete 0");
+            DeviceHost.Execute("dialog Delete");
+            Assert.DoesNotContain("Kitchen", DeviceHost.Execute("wait 1"));
+            Assert.False(File.Exists(thumb + ".jpg") || File.Exists(thumb + "_thumb.jpg"));
+        }
+
+        [Fact]
+        public void HotspotLinksAnotherPhotoAndIsRemoved()
+        {
+            OpenTaskPhotos();
+            Capture("Kitchen");
+            Capture("Hall");
+            DeviceHost.Execute("tap fab_edit 0");
+            DeviceHost.Execute("wait 1");
+            Assert.Contains("txtPhotoName TextView \"Hall\"", DeviceHost.Execute("touch _360Photo 120 60"));
+            DeviceHost.Execute("type txtHotspotName To hall");
+            DeviceHost.Execute("row listPhotos 0");
+            var edit = DeviceHost.Execute("wait 1");
+            Assert.Contains("Name TextView \"To hall\"", edit);
+            Assert.Contains("NoHotspots LinearLayout gone", edit);
+            DeviceHost.Execute("tap DeleteActionBtn");
+            DeviceHost.Execute("dialog Delete");
+            Assert.Contains("Hotspots LinearLayout gone", DeviceHost.Execute("wait 1"));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Test helpers: an isolated settings/app-data folder and the Python stand-in servers on free ports.
+// Test helpers: an isolated settings/app-data folder and the stand-in servers (Python scripts, the camera's dll) on free ports.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -29,18 +29,19 @@ namespace Acquaint.Tests
         }
     }
 
-    sealed class PythonServer : IDisposable
+    sealed class StandInServer : IDisposable
     {
         public readonly int Port;
         public readonly string StateDir = Path.Combine(Isolation.Home, "state-" + Guid.NewGuid().ToString("N"));
         readonly Process process;
 
-        public PythonServer(string script, params string[] args)
+        public StandInServer(string script, params string[] args)
         {
             var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
             Port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
-            var psi = new ProcessStartInfo("python3") { RedirectStandardOutput = true, RedirectStandardError = true };
-            psi.ArgumentList.Add(Path.Combine(Isolation.RepoRoot(), script));
+            var dll = script.EndsWith(".dll");
+            var psi = new ProcessStartInfo(dll ? "dotnet" : "python3") { RedirectStandardOutput = true, RedirectStandardError = true };
+            psi.ArgumentList.Add(Path.Combine(dll ? AppContext.BaseDirectory : Isolation.RepoRoot(), script));
             psi.ArgumentList.Add("--port"); psi.ArgumentList.Add(Port.ToString());
             foreach (var a in args) psi.ArgumentList.Add(a.Replace("{state}", StateDir).Replace("{root}", Isolation.RepoRoot()));
             process = Process.Start(psi);
