@@ -92,13 +92,27 @@ namespace Java.Lang
         public RuntimeException(string message) : base(message) { }
     }
 
-    /// <summary>A background thread; Dispose drops the peer only, the thread goes on as on Android.</summary>
+    /// <summary>A background thread; Dispose drops the peer only, the thread goes on as on Android until the app's process ends (DeviceHost.Stop).</summary>
     public class Thread : Object
     {
+        [ThreadStatic] static System.Threading.CancellationToken process;
         readonly System.Threading.Thread thread;
-        public Thread(Action run) { thread = new System.Threading.Thread(() => { try { run(); } catch (System.Exception e) { Android.Host.DeviceHost.Crash(e); } }) { IsBackground = true }; }
+        public Thread(Action run)
+        {
+            var token = Android.Host.DeviceHost.Process.Token;
+            thread = new System.Threading.Thread(() =>
+            {
+                process = token;
+                try { run(); }
+                catch (OperationCanceledException) when (token.IsCancellationRequested) { }
+                catch (System.Exception e) { Android.Host.DeviceHost.Crash(e); }
+            }) { IsBackground = true };
+        }
         public void Start() => thread.Start();
         public bool IsAlive => thread.IsAlive;
-        public static void Sleep(long millis) => System.Threading.Thread.Sleep(TimeSpan.FromMilliseconds(millis));
+        public static void Sleep(long millis)
+        {
+            if (process.WaitHandle.WaitOne(TimeSpan.FromMilliseconds(millis))) throw new OperationCanceledException(process);
+        }
     }
 }

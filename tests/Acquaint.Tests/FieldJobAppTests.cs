@@ -56,6 +56,22 @@ namespace Acquaint.Tests
             return DeviceHost.Execute("wait 1");
         }
 
+        // Up from the photo list to the job, finish its only task: the job is complete and queued.
+        void CompleteJob()
+        {
+            DeviceHost.Execute("menu home");
+            DeviceHost.Execute("tap JobTaskRow_CompleteBtn");
+            Assert.Contains("activity: JobsActivity", DeviceHost.Execute("dialog Finish"));
+            Assert.Contains("txtName TextView \"Job Data Upload\"", DeviceHost.Execute("tap btnTabProcessing"));
+        }
+
+        // A new start of the app: the upload service makes its first pass at once.
+        static void Restart()
+        {
+            DeviceHost.Start(typeof(Acquaint.Native.Droid.SplashActivity).Assembly, AppContext.BaseDirectory);
+            DeviceHost.Execute("wait 3");
+        }
+
         [Fact]
         public void SplashOpensLoginAndAWrongPasswordIsRefused()
         {
@@ -122,6 +138,34 @@ namespace Acquaint.Tests
             DeviceHost.Execute("tap DeleteActionBtn");
             DeviceHost.Execute("dialog Delete");
             Assert.Contains("Hotspots LinearLayout gone", DeviceHost.Execute("wait 1"));
+        }
+
+        [Fact]
+        public void CompletedJobIsUploadedAndLeavesTheProcessingList()
+        {
+            OpenTaskPhotos();
+            Capture("Bath");
+            CompleteJob();
+            Restart(); // the job data
+            Restart(); // the image and the completion
+            Assert.True(File.Exists(Path.Combine(hive.StateDir, "received", "job-103.json")));
+            Assert.Single(Directory.GetFiles(Path.Combine(hive.StateDir, "uploads", "job-103"), "*.jpg"));
+            Assert.True(File.Exists(Path.Combine(hive.StateDir, "completions", "job-103.json")));
+            LogIn("alice", "alice123");
+            Assert.Contains("layoutProcesses FrameLayout gone", DeviceHost.Execute("tap btnTabProcessing"));
+        }
+
+        [Fact]
+        public void WithTheBackendStoppedQueuedItemsStayWithTheirAttemptCount()
+        {
+            OpenTaskPhotos();
+            CompleteJob();
+            hive.Dispose();
+            Restart();
+            var queue = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "jobnetworkgroups.json", SearchOption.AllDirectories)[0];
+            Assert.Matches("\"attemptCount\":\\s*1", File.ReadAllText(queue));
+            LogIn("alice", "alice123");
+            Assert.Contains("Job Data Upload", DeviceHost.Execute("tap btnTabProcessing"));
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for the Android device: starts the app named by its AndroidManifest.xml, keeps the activity back stack,
 // services, dialogs, toasts and outside intents, runs host commands on the main loop and prints the screen as text.
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -32,6 +33,7 @@ namespace Android.Host
         public static void Start(Assembly app, string appDir)
         {
             if (loop != null) Stop();
+            Process = new CancellationTokenSource();
             ResourceTable.Init(app, appDir);
             var manifest = XDocument.Load(Path.Combine(appDir, "AndroidManifest.xml"));
             var A = ResourceTable.AndroidNs;
@@ -70,6 +72,9 @@ namespace Android.Host
             loop.WaitIdle();
         }
 
+        /// <summary>The app's process: cancelled when the host stops, which ends the app's Java threads.</summary>
+        internal static CancellationTokenSource Process = new CancellationTokenSource();
+
         public static void Stop()
         {
             var l = loop;
@@ -84,6 +89,7 @@ namespace Android.Host
             }
             catch (Exception) { }
             l.Stop();
+            Process.Cancel();
             lock (gate) { stack.Clear(); dialogs.Clear(); events.Clear(); services.Clear(); bindings.Clear(); noHistory.Clear(); }
             loop = null; MainLoop.Instance = null;
         }
