@@ -114,6 +114,16 @@ class Handler(BaseHTTPRequestHandler):
         path = self.path.split("?")[0].rstrip("/").lower()
         if path == "/connectiontest":
             return self.reply(200, {"responseCode": "SUCCESS", "serverTime": int(time.time() * 1000000)})
+        if path.startswith("/photos/"):  # a job's main photo, as its mainImageURL names it
+            file = os.path.join(os.path.dirname(os.path.abspath(__file__)), "photos", os.path.basename(path))
+            if os.path.isfile(file):
+                with open(file, "rb") as f:
+                    data = f.read()
+                self.send_response(200)
+                self.send_header("Content-Type", "image/png")
+                self.send_header("Content-Length", str(len(data)))
+                self.end_headers()
+                return self.wfile.write(data)
         if path == "/getallorganisationlocations":
             user = self.store.user_for_token(self.headers.get("Authorization"))
             if not user:
@@ -165,6 +175,9 @@ class Handler(BaseHTTPRequestHandler):
         known = set(body.get("currentJobIDs") or [])
         mine = [j for j in self.store.db["jobs"] if j.get("assignedUserID") == user["id"]]
         new_jobs = [wire(j) for j in mine if j["id"] not in known and not j.get("serverCompleted")]
+        for j in new_jobs:  # a photo path in the data file becomes this server's URL
+            if (j.get("mainImageURL") or "").startswith("/"):
+                j["mainImageURL"] = "http://" + self.headers.get("Host") + j["mainImageURL"]
         deleted = sorted(known - {j["id"] for j in mine})
         self.reply(200, {"responseCode": "SUCCESS", "newJobs": new_jobs, "deletedJobIDs": deleted}, user)
 

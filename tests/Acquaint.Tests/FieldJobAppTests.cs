@@ -167,5 +167,45 @@ namespace Acquaint.Tests
             LogIn("alice", "alice123");
             Assert.Contains("Job Data Upload", DeviceHost.Execute("tap btnTabProcessing"));
         }
+
+        [Fact]
+        public void SettingsAreKeptAcrossRunsAndTheCacheIsClearedAndTheSettingsReset()
+        {
+            var cache = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Acquaint", "image_cache");
+            LogIn("alice", "alice123");
+            DeviceHost.Execute("tap btnRefreshJobs");
+            DeviceHost.Execute("wait 2");
+            DeviceHost.Execute("tap btnTabSettings");
+            DeviceHost.Execute("type txtHiveURL http://127.0.0.1:" + hive.Port);
+            DeviceHost.Execute("type txtImageCacheDurationHours abc");
+            Assert.Contains("txtImageCacheDurationHours EditText \"24\"", DeviceHost.Execute("tap btnSaveSettings"));
+            DeviceHost.Execute("type txtImageCacheDurationHours 48");
+            DeviceHost.Execute("tap btnSaveSettings");
+            Restart();
+            LogIn("alice", "alice123");
+            Assert.NotEmpty(Directory.GetFiles(cache)); // the job's photo, loaded again
+            var settings = DeviceHost.Execute("tap btnTabSettings");
+            Assert.Contains("txtHiveURL EditText \"http://127.0.0.1:" + hive.Port + "\"", settings);
+            Assert.Contains("txtImageCacheDurationHours EditText \"48\"", settings);
+            DeviceHost.Execute("type sClearImageCache on");
+            DeviceHost.Execute("tap btnSaveSettings");
+            Assert.Empty(Directory.GetFiles(cache));
+            DeviceHost.Execute("type sResetToDefaults on");
+            DeviceHost.Execute("tap btnSaveSettings");
+            Assert.Equal(Settings.HiveURLDefault, Settings.HiveURL);
+            Assert.Equal(Settings.ImageCacheDurationHoursDefault, Settings.ImageCacheDurationHours);
+        }
+
+        [Fact]
+        public void AnExpiredTokenReturnsToLogin()
+        {
+            hive.Dispose();
+            using var shortLived = new StandInServer("stubs/hive/hive_server.py", "--data", "{root}/stubs/hive/hive_data.json", "--state", "{state}", "--token-lifetime", "2");
+            Settings.HiveURL = "http://localhost:" + shortLived.Port;
+            Assert.Contains("activity: JobsActivity", LogIn("alice", "alice123"));
+            DeviceHost.Execute("wait 2");
+            DeviceHost.Execute("tap btnRefreshJobs");
+            Assert.Contains("activity: LoginActivity", DeviceHost.Execute("wait 2"));
+        }
     }
 }
