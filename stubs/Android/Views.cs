@@ -95,6 +95,15 @@ namespace Android.Views
         public ViewGroup(Context context) : base(context) { }
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
+        // Like a layout pass: runs once after the current message, however often it is asked for before then.
+        bool layoutPending;
+        internal void PostLayoutPass(Action pass)
+        {
+            if (layoutPending) return;
+            layoutPending = true;
+            MainLoop.Instance.Enqueue(() => { layoutPending = false; pass(); });
+        }
+
         public int ChildCount => Children.Count;
         public View GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;
         public virtual void AddView(View child)

@@ -196,17 +196,8 @@ namespace Android.Widget
         public void SetAdapter(IExpandableListAdapter listAdapter)
         {
             adapter = (BaseExpandableListAdapter)listAdapter;
-            adapter.Changed += RequestLayout;
-            RequestLayout();
-        }
-
-        // Like a layout pass, rows are bound once after the current message, never inside SetAdapter or a notify.
-        bool layoutPending;
-        void RequestLayout()
-        {
-            if (layoutPending) return;
-            layoutPending = true;
-            MainLoop.Instance.Enqueue(() => { layoutPending = false; Rebuild(); });
+            adapter.Changed += () => PostLayoutPass(Rebuild);
+            PostLayoutPass(Rebuild);
         }
 
         void Rebuild()
@@ -278,21 +269,12 @@ namespace Android.Support.V7.Widget
         public void SetAdapter(Adapter a)
         {
             adapter = a;
-            a.Changed += RequestLayout;
-            RequestLayout();
+            a.Changed += () => PostLayoutPass(Rebind);
+            PostLayoutPass(Rebind);
         }
         public Adapter GetAdapter() => adapter;
         public void SetItemAnimator(Java.Lang.Object animator) { }
         public bool HasFixedSize { get; set; }
-
-        // Like a layout pass, rows are bound once after the current message, never inside SetAdapter or a notify.
-        bool layoutPending;
-        void RequestLayout()
-        {
-            if (layoutPending) return;
-            layoutPending = true;
-            MainLoop.Instance.Enqueue(() => { layoutPending = false; Rebind(); });
-        }
 
         void Rebind()
         {
