@@ -145,6 +145,10 @@ namespace Acquaint.Tests
         {
             OpenTaskPhotos();
             Capture("Bath");
+            Restart(); // restarts the service's 30 s timer, so its next pass cannot come before the check in CompleteJob
+            LogIn("alice", "alice123");
+            DeviceHost.Execute("row rvJobs 0");
+            DeviceHost.Execute("tap JobTaskRow_ActionBtn");
             CompleteJob();
             Restart(); // the job data
             Restart(); // the image and the completion
