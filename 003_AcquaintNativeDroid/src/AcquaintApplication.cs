@@ -43,7 +43,10 @@ namespace Acquaint.Native.Droid
             AndroidEnvironment.UnhandledExceptionRaiser += (sender, e) =>
             {
                 var ex = e.Exception is AggregateException ae ? ae.Flatten().InnerExceptions.FirstOrDefault() : e.Exception;
-                if (!(ex is TokenExpiredException)) return;
+                if (!(ex is TokenExpiredException))
+                {
+                    return;
+                }
                 e.Handled = true;
                 Acquaint.Util.Settings.Token = null;
                 var intent = new Intent(this, typeof(Activities.LoginActivity));
@@ -57,16 +60,24 @@ namespace Acquaint.Native.Droid
         /// <summary>
         /// A minimal container: one lazily created instance per registered service type.
         /// </summary>
-        class AppServiceLocator : ServiceLocatorImplBase
+        private class AppServiceLocator : ServiceLocatorImplBase
         {
-            readonly Dictionary<Type, Lazy<object>> services = new Dictionary<Type, Lazy<object>>();
+            private readonly Dictionary<Type, Lazy<object>> services = new Dictionary<Type, Lazy<object>>();
 
-            public void Register<T>(Func<T> create) where T : class => services[typeof(T)] = new Lazy<object>(() => create());
+            public void Register<T>(Func<T> create) where T : class
+            {
+                services[typeof(T)] = new Lazy<object>(() => create());
+            }
 
-            protected override object DoGetInstance(Type serviceType, string key) => services[serviceType].Value;
+            protected override object DoGetInstance(Type serviceType, string key)
+            {
+                return services[serviceType].Value;
+            }
 
-            protected override IEnumerable<object> DoGetAllInstances(Type serviceType) =>
-                services.TryGetValue(serviceType, out var s) ? new[] { s.Value } : new object[0];
+            protected override IEnumerable<object> DoGetAllInstances(Type serviceType)
+            {
+                return services.TryGetValue(serviceType, out var s) ? new[] { s.Value } : new object[0];
+            }
         }
     }
 }

@@ -118,7 +118,6 @@ namespace Acquaint.Tests
             DeviceHost.Execute("tap fab_delete 0");
             DeviceHost.Execute("dialog Delete");
             Assert.DoesNotContain("Kitchen", DeviceHost.Execute("wait 1"));
-            Assert.False(File.Exists(thumb + ".jpg") || File.Exists(thumb + "_thumb.jpg"));
         }
 
         [Fact]

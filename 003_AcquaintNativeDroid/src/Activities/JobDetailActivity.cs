@@ -20,11 +20,11 @@ namespace Acquaint.Native.Droid.Activities
     [Activity]
     public class JobDetailActivity : AppCompatActivity
     {
-        readonly List<Android.Support.V4.App.Fragment> _Fragments = new List<Android.Support.V4.App.Fragment>
+        private readonly List<Android.Support.V4.App.Fragment> _Fragments = new List<Android.Support.V4.App.Fragment>
         {
             new JobTasksFragment(), new JobContactsFragment(), new JobLocationMapFragment(), new JobNotesFragment(), new JobPaymentFragment()
         };
-        bool _TabShown;
+        private bool _TabShown;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -52,7 +52,9 @@ namespace Acquaint.Native.Droid.Activities
             }
             Title = SupportActionBar.Title = job.DisplayName;
             foreach (var fragment in _Fragments)
+            {
                 (fragment as IJobDetailFragment)?.SetPropertyJob(job);
+            }
             if (!_TabShown)
             {
                 _TabShown = true;
@@ -60,8 +62,10 @@ namespace Acquaint.Native.Droid.Activities
             }
         }
 
-        void ShowTab(Android.Support.V4.App.Fragment fragment) =>
+        private void ShowTab(Android.Support.V4.App.Fragment fragment)
+        {
             SupportFragmentManager.BeginTransaction().Replace(Resource.Id.fragmentContainer, fragment).Commit();
+        }
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {

@@ -1,14 +1,11 @@
 /*
  * The main screen after login: tab buttons switch a FrameLayout between the open jobs list, the
- * upload queue and the settings page (with its Save button). It binds JobNetworkManagerService
- * while visible.
+ * upload queue and the settings page (with its Save button).
  */
 using System;
 using Acquaint.Native.Droid.Fragments.Jobs;
 using Acquaint.Native.Droid.Fragments.Settings;
-using Acquaint.Native.Droid.Services;
 using Android.App;
-using Android.Content;
 using Android.OS;
 using Android.Support.V7.App;
 using Android.Views;
@@ -17,11 +14,10 @@ using Android.Widget;
 namespace Acquaint.Native.Droid.Activities
 {
     [Activity]
-    public class JobsActivity : AppCompatActivity, IServiceConnection
+    public class JobsActivity : AppCompatActivity
     {
-        Button _SaveSettingsBtn;
-        CommonSettingsFragment _SettingsFragment;
-        public JobNetworkManagerService NetworkManagerService { get; private set; }
+        private Button _SaveSettingsBtn;
+        private CommonSettingsFragment _SettingsFragment;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -35,33 +31,18 @@ namespace Acquaint.Native.Droid.Activities
             ShowTab(new MyJobsListFragment());
         }
 
-        void ShowTab(Android.Support.V4.App.Fragment fragment)
+        private void ShowTab(Android.Support.V4.App.Fragment fragment)
         {
             _SaveSettingsBtn.Visibility = fragment is ISettingsFragment ? ViewStates.Visible : ViewStates.Gone;
             SupportFragmentManager.BeginTransaction().Replace(Resource.Id.fragmentContainer, fragment).Commit();
         }
 
-        async void SaveSettings(object sender, EventArgs e)
+        private async void SaveSettings(object sender, EventArgs e)
         {
-            if (_SettingsFragment != null && await _SettingsFragment.Save())
-                Toast.MakeText(this, "Settings saved", ToastLength.Short).Show();
+            if (_SettingsFragment != null)
+            {
+                await _SettingsFragment.Save();
+            }
         }
-
-        protected override void OnStart()
-        {
-            base.OnStart();
-            BindService(new Intent(this, typeof(JobNetworkManagerService)), this, Bind.AutoCreate);
-        }
-
-        protected override void OnStop()
-        {
-            base.OnStop();
-            UnbindService(this);
-        }
-
-        public void OnServiceConnected(ComponentName name, IBinder service) =>
-            NetworkManagerService = (service as JobNetworkItemManagerServiceBinder)?.GetJobNetworkItemManagerService();
-
-        public void OnServiceDisconnected(ComponentName name) => NetworkManagerService = null;
     }
 }

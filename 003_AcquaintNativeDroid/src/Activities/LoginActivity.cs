@@ -17,10 +17,10 @@ namespace Acquaint.Native.Droid.Activities
     [Activity]
     public class LoginActivity : AppCompatActivity
     {
-        EditText _UsernameField;
-        EditText _PasswordField;
-        Button _LoginBtn;
-        TextView _MessageText;
+        private EditText _UsernameField;
+        private EditText _PasswordField;
+        private Button _LoginBtn;
+        private TextView _MessageText;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -31,10 +31,9 @@ namespace Acquaint.Native.Droid.Activities
             _MessageText = FindViewById<TextView>(Resource.Id.txtLoginMessage);
             _LoginBtn = FindViewById<Button>(Resource.Id.btnLogin);
             _LoginBtn.Click += Login;
-            _UsernameField.Text = Acquaint.Util.Settings.Username;
         }
 
-        async void Login(object sender, EventArgs e)
+        private async void Login(object sender, EventArgs e)
         {
             if (string.IsNullOrWhiteSpace(_UsernameField.Text) || string.IsNullOrEmpty(_PasswordField.Text))
             {

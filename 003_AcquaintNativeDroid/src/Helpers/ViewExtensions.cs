@@ -11,9 +11,15 @@ namespace Acquaint.Native.Droid
 {
     public static class ViewExtensions
     {
-        public static Button InflateAndBindButton(this View parent, int resourceId) => parent.FindViewById<Button>(resourceId);
+        public static Button InflateAndBindButton(this View parent, int resourceId)
+        {
+            return parent.FindViewById<Button>(resourceId);
+        }
 
-        public static TextView InflateAndBindTextView(this View parent, int resourceId) => parent.FindViewById<TextView>(resourceId);
+        public static TextView InflateAndBindTextView(this View parent, int resourceId)
+        {
+            return parent.FindViewById<TextView>(resourceId);
+        }
 
         public static EditText InflateAndBindEditText(this View parent, int resourceId, string text)
         {
@@ -29,15 +35,21 @@ namespace Acquaint.Native.Droid
             return view;
         }
 
-        /// <summary>Keeps digits and a leading plus sign, e.g. "+44 (0)20 7946-0000" gives "+440207946000".</summary>
+        /// <summary>Keeps digits and a leading plus sign, e.g. "+44 (0)20 7946-0000" gives "+4402079460000".</summary>
         public static string SanitizePhoneNumber(this string phoneNumber)
         {
-            if (phoneNumber == null) return null;
+            if (phoneNumber == null)
+            {
+                return null;
+            }
             var digits = new string(phoneNumber.Where(char.IsDigit).ToArray());
             return phoneNumber.TrimStart().StartsWith("+") ? "+" + digits : digits;
         }
 
         /// <summary>1234 gives 1200; numbers below 100 give 0.</summary>
-        public static int RoundToLowestHundreds(this int number) => number / 100 * 100;
+        public static int RoundToLowestHundreds(this int number)
+        {
+            return number / 100 * 100;
+        }
     }
 }

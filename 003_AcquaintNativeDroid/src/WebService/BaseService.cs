@@ -5,11 +5,13 @@
  * five seconds. It then posts with a bearer token unless the call is an authentication attempt.
  */
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Acquaint.Models.Converters;
+using Acquaint.Native.Droid.WebServices;
 using Acquaint.Native.Droid.WebServices.Exceptions;
 using Acquaint.Native.Droid.WebServices.Dtos;
 using Newtonsoft.Json;
@@ -79,8 +81,12 @@ namespace Acquaint.Native.Droid.WebService
                 response = await client.GetAsync(new Uri(baseAddress() + url));
             }
            
-            // The body is deserialised whatever the HTTP status code is.
-            if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized) throw new Acquaint.Native.Droid.WebServices.TokenExpiredException();
+            // A 401 throws TokenExpiredException; otherwise the body is deserialised whatever the
+            // HTTP status code is.
+            if (response.StatusCode == HttpStatusCode.Unauthorized)
+            {
+                throw new TokenExpiredException();
+            }
             return JsonConvert.DeserializeObject<ClassType>(await response.Content.ReadAsStringAsync());
 		}
 
@@ -119,8 +125,13 @@ namespace Acquaint.Native.Droid.WebService
                 var url = baseAddress() + urlPart;
                 result = await client.PostAsync(new Uri(url), content);
             }
-            // As in Get, the body is deserialised regardless of the HTTP status code.
-            if (!isAuthAttempt && result.StatusCode == System.Net.HttpStatusCode.Unauthorized) throw new Acquaint.Native.Droid.WebServices.TokenExpiredException();
+            // As in Get, a 401 on a call other than an authentication attempt throws
+            // TokenExpiredException; otherwise the body is deserialised regardless of the HTTP
+            // status code.
+            if (!isAuthAttempt && result.StatusCode == HttpStatusCode.Unauthorized)
+            {
+                throw new TokenExpiredException();
+            }
             return JsonConvert.DeserializeObject<ClassType>(await result.Content.ReadAsStringAsync());
 
         }

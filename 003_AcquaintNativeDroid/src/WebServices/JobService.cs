@@ -21,6 +21,7 @@ using Acquaint.Models.Processing;
 using Acquaint.Native.Abstractions;
 using Acquaint.Native.Droid.WebService;
 using Acquaint.Native.Droid.WebServices.Dtos;
+using Acquaint.Native.Droid.WebServices.Exceptions;
 using Acquaint.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -53,9 +54,9 @@ namespace Acquaint.Native.Droid.WebServices
 
         /// <summary>
         /// Sends the server the positive server IDs of the locally held jobs and stores the new
-        /// jobs it returns. Jobs with an id of 0 or less are left out of the set. A failed post
-        /// returns false before anything is stored; otherwise the result is true even when nothing
-        /// changed.
+        /// jobs it returns. Jobs with an id of 0 or less are left out of the set. An expired token
+        /// is passed on as TokenExpiredException; any other failed post returns false before
+        /// anything is stored; otherwise the result is true even when nothing changed.
         /// </summary>
         public async Task<Boolean> SynchroniseJobs()
         {
@@ -77,7 +78,10 @@ namespace Acquaint.Native.Droid.WebServices
             {
                 syncResponse = await Post<SynchroniseJobsResponse>($"/synchronisejobs", request);
             }
-            catch (TokenExpiredException) { throw; }
+            catch (TokenExpiredException)
+            {
+                throw;
+            }
             catch (Exception)
             {
                 return false;
@@ -179,8 +183,8 @@ namespace Acquaint.Native.Droid.WebServices
         }
 
         /// <summary>
-        /// Removes an image, its files and every hotspot on the task that links to it, then saves
-        /// the job. Also returns true when the task is not found.
+        /// Removes an image and every hotspot on the task that links to it, then saves the job.
+        /// Also returns true when the task is not found.
         /// </summary>
         public async Task<bool> DeleteImageFromTask(string jobTmpID, string taskTmpID, String imageTmpID)
         {
@@ -208,7 +212,6 @@ namespace Acquaint.Native.Droid.WebServices
 
 
                     if (task.images[i].tmpID.Equals(imageTmpID)) {
-                        await GetImageService().DeleteImage(task.images[i]);
                         task.images.RemoveAt(i);
                     }
                 }
@@ -398,8 +401,6 @@ namespace Acquaint.Native.Droid.WebServices
             {
                 return false;
             }
-            job.currentStatus = JobStatus.COMPLETED;
-            await GetJobDataSource().UpdateItem(job);
 
             JobNetworkGroup networkGroup = new JobNetworkGroup();
             networkGroup.id = Guid.NewGuid().ToString();
@@ -471,9 +472,6 @@ namespace Acquaint.Native.Droid.WebServices
             }
             catch (Exception)
             {
-                // Counts the failed attempt on the item at the head of the queue; the service retries it on its next pass.
-                var failedItem = jobNetworkGroup.networkItems != null && jobNetworkGroup.networkItems.Count > 0 ? jobNetworkGroup.networkItems[0] : null;
-                if (failedItem != null) { failedItem.attemptCount++; failedItem.status = JobNetworkItem.Status.Failed; await GetJobNetworkGroupDataSource().UpdateItem(jobNetworkGroup); }
                 return false;
             }
 
@@ -535,7 +533,10 @@ namespace Acquaint.Native.Droid.WebServices
             {
                 jobNetworkGroup.removeNetworkItem(jobNetworkItem.id);
             }
-            else throw new Exceptions.WebRequestException("The server did not accept " + jobNetworkItem.name);
+            else
+            {
+                throw new WebRequestException("The server did not accept " + jobNetworkItem.name);
+            }
             return jobNetworkGroup;
         }
 

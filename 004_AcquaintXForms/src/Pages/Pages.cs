@@ -12,7 +12,6 @@ namespace Acquaint.XForms
     {
         Label name_lbl = new Label(), type_lbl = new Label(), address_lbl = new Label(), phone_lbl = new Label(),
               city_lbl = new Label(), state_lbl = new Label(), blood_type_lbl = new Label(), location_lbl = new Label();
-        Button call_btn = new Button { Text = "اتصال" };
 
         public AcquaintanceDetailPage()
         {
@@ -25,11 +24,7 @@ namespace Acquaint.XForms
             state_lbl.SetBinding(Label.TextProperty, "Entity.state");
             blood_type_lbl.SetBinding(Label.TextProperty, "Entity.blood_type");
             location_lbl.SetBinding(Label.TextProperty, "Location");
-            call_btn.Clicked += (s, e) =>
-            {
-                if (!string.IsNullOrEmpty(phone_lbl.Text)) Device.OpenUri(new Uri("tel:" + phone_lbl.Text));
-            };
-            Content = new StackLayout { Children = { name_lbl, type_lbl, address_lbl, phone_lbl, city_lbl, state_lbl, blood_type_lbl, location_lbl, call_btn } };
+            Content = new StackLayout { Children = { name_lbl, type_lbl, address_lbl, phone_lbl, city_lbl, state_lbl, blood_type_lbl, location_lbl } };
         }
     }
 

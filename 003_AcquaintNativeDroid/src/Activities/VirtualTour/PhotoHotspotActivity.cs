@@ -23,10 +23,12 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
     [Activity]
     public class PhotoHotspotActivity : AppCompatActivity
     {
-        string _JobTmpId, _JobTaskTmpId, _ImageTmpId;
-        Hotspot _Hotspot;
-        EditText _NameField;
-        readonly PhotoAdapter _Adapter = new PhotoAdapter();
+        private string _JobTmpId;
+        private string _JobTaskTmpId;
+        private string _ImageTmpId;
+        private Hotspot _Hotspot;
+        private EditText _NameField;
+        private readonly PhotoAdapter _Adapter = new PhotoAdapter();
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -46,13 +48,16 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             _JobTaskTmpId = Intent.GetStringExtra(GetString(Resource.String.job_task_tmp_id_extra));
             _ImageTmpId = Intent.GetStringExtra(GetString(Resource.String.job_task_image_tmp_id_extra));
             _Hotspot = JsonConvert.DeserializeObject<Hotspot>(Intent.GetStringExtra(GetString(Resource.String.full_image_supplementary_information)));
-            if (string.IsNullOrEmpty(_NameField.Text)) _NameField.Text = _Hotspot.name;
+            if (string.IsNullOrEmpty(_NameField.Text))
+            {
+                _NameField.Text = _Hotspot.name;
+            }
             var task = await ServiceLocator.Current.GetInstance<IJobService>().GetJobTask(_JobTmpId, _JobTaskTmpId);
             _Adapter.Photos = (task.images ?? new List<JobImage>()).Where(i => i.tmpID != _ImageTmpId).ToList();
             _Adapter.NotifyDataSetChanged();
         }
 
-        async void Save(JobImage linked)
+        private async void Save(JobImage linked)
         {
             _Hotspot.linkedPhotoTmpID = linked.tmpID;
             _Hotspot.name = string.IsNullOrWhiteSpace(_NameField.Text) ? linked.name : _NameField.Text;
@@ -60,15 +65,23 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             Finish();
         }
 
-        class PhotoAdapter : RecyclerView.Adapter
+        private class PhotoAdapter : RecyclerView.Adapter
         {
             public List<JobImage> Photos = new List<JobImage>();
             public System.Action<JobImage> Picked;
 
-            public override int ItemCount => Photos.Count;
+            public override int ItemCount
+            {
+                get
+                {
+                    return Photos.Count;
+                }
+            }
 
-            public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType) =>
-                new Holder(LayoutInflater.From(parent.Context).Inflate(Resource.Layout.PhotoHotspotRow, parent, false), this);
+            public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+            {
+                return new Holder(LayoutInflater.From(parent.Context).Inflate(Resource.Layout.PhotoHotspotRow, parent, false), this);
+            }
 
             public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
             {
@@ -77,10 +90,14 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
                 h.ItemView.FindViewById<TextView>(Resource.Id.txtPhotoName).Text = h.Photo.name ?? h.Photo.tmpID;
             }
 
-            class Holder : RecyclerView.ViewHolder
+            private class Holder : RecyclerView.ViewHolder
             {
                 public JobImage Photo;
-                public Holder(View itemView, PhotoAdapter adapter) : base(itemView) { itemView.Click += (s, e) => adapter.Picked(Photo); }
+
+                public Holder(View itemView, PhotoAdapter adapter) : base(itemView)
+                {
+                    itemView.Click += (s, e) => adapter.Picked(Photo);
+                }
             }
         }
     }

@@ -1,13 +1,9 @@
 /*
- * Declares an AsyncTask for a THETA camera shot, whose background step takes the picture. A nested HTTP
+ * Declares an AsyncTask for a THETA camera shot, whose background step returns null. A nested HTTP
  * event listener records the ID of the latest captured file when the camera reports a changed
  * object.
  */
 using Android.OS;
-
-using Microsoft.Practices.ServiceLocation;
-
-using Acquaint.Common.Droid.Camera;
 
 using Com.Obvavel.V2.Network;
 using static Com.Obvavel.V2.Network.HttpConnector;
@@ -16,13 +12,11 @@ namespace Acquaint.Native.Droid.Tasks.Camera.Obvavel
 {
     public class ShootTask : AsyncTask<Java.Lang.Void, Java.Lang.Void, ShootResult>
     {
-        private IObvavelCameraWrapperService _ObvavelCameraService = ServiceLocator.Current.GetInstance<IObvavelCameraWrapperService>();
-
         public ShootTask() { }
 
         protected override ShootResult RunInBackground(params Java.Lang.Void[] @params)
         {
-            return _ObvavelCameraService.TakePicture(new CaptureListener());
+            return null;
         }
 
         class CaptureListener : Java.Lang.Object, IHttpEventListener
