@@ -40,6 +40,8 @@ def search(entities, q, radius):
     if loc:
         lat, lng = (float(x) for x in loc.split(","))
         dist = lambda e: km(lat, lng, float(e["geometry_location_lat"]), float(e["geometry_location_lng"]))
+        # An entity without coordinates is near no position.
+        found = [e for e in found if e.get("geometry_location_lat") is not None and e.get("geometry_location_lng") is not None]
         found = sorted((e for e in found if dist(e) <= radius), key=dist)
     page = int(one("page") or 1)
     page = max(page, 1)
