@@ -8,6 +8,8 @@ namespace Acquaint.Native.Droid
         {
             public const int Camera = 0x7f010001;
             public const int ic_cloud_black_24dp = 0x7f010002;
+            public const int loadingimage = 0x7f010003;
+            public const int pendingimage = 0x7f010004;
         }
         public partial class Id
         {

@@ -86,12 +86,11 @@ namespace Android.Graphics
         }
         public static Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length) => Task.FromResult(DecodeByteArray(data, offset, length));
         public static Bitmap DecodeStream(Stream stream) => stream == null ? null : Wrap(SKBitmap.Decode(stream));
-        /// <summary>Decodes the app's Resources/drawable/NAME.* file; a missing or unreadable file gives a blank 64x64 bitmap.</summary>
+        /// <summary>Decodes the app's Resources/drawable/NAME.* file (a shape .xml draws as a blank 64x64 square); a resource the app does not hold throws.</summary>
         public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id)
         {
-            var path = Android.Host.ResourceTable.DrawablePath(id);
-            var bm = path != null && !path.EndsWith(".xml") ? SKBitmap.Decode(path) : null;
-            return Wrap(bm ?? new SKBitmap(64, 64));
+            var path = Android.Host.ResourceTable.DrawablePath(id) ?? throw new Exception("Resources$NotFoundException: drawable ID #0x" + id.ToString("x"));
+            return Wrap(path.EndsWith(".xml") ? new SKBitmap(64, 64) : SKBitmap.Decode(path));
         }
     }
 
