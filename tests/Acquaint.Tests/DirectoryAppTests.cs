@@ -21,10 +21,16 @@ namespace Acquaint.Tests
 
         public void Dispose() { app.Stop(); directory.Dispose(); }
 
+        string Shows(params string[] expected)
+        {
+            return Wait.ForScreen(app.Execute, expected);
+        }
+
         [Fact]
         public void HospitalTileListsNearbyHospitalsShowsPinsAndOpensADetail()
         {
-            var list = app.Execute("tap hospital");
+            app.Execute("tap hospital");
+            var list = Shows("مستشفى القصر العيني");
             Assert.Contains("OLAListview ListView visible", list);
             Assert.Contains("مستشفى القصر العيني", list);
             Assert.Contains("pin [1]", app.Execute("tap MapToolbarItem"));
@@ -37,9 +43,12 @@ namespace Acquaint.Tests
         [Fact]
         public void BloodDonorSearchGoesThroughTheTwoSheets()
         {
-            Assert.Contains("sheet:", app.Execute("tap bloodgive"));
+            app.Execute("tap bloodgive");
+            Assert.Contains("sheet:", Shows("sheet:"));
             app.Execute("sheet O+");
-            var donors = app.Execute("sheet القاهره");
+            Shows("sheet: \"اختارالمنطقه\"");
+            app.Execute("sheet القاهره");
+            var donors = Shows("أحمد محمود");
             Assert.Contains("أحمد محمود", donors);
             Assert.DoesNotContain("مستشفى", donors);
         }
@@ -49,20 +58,24 @@ namespace Acquaint.Tests
         {
             app.Execute("tap searchbar_txt");
             app.Execute("type name_txt دار");
-            var found = app.Execute("tap search_btn");
+            app.Execute("tap search_btn");
+            var found = Shows("مستشفى دار الفؤاد");
             Assert.Contains("مستشفى دار الفؤاد", found);
             Assert.DoesNotContain("مستشفى القصر العيني", found);
             app.Execute("tap searchbar_txt");
             app.Execute("type name_txt zzzz");
-            Assert.Contains("img_no_result Image visible source=No_Result.png", app.Execute("tap search_btn"));
+            app.Execute("tap search_btn");
+            Assert.Contains("img_no_result Image visible source=No_Result.png", Shows("img_no_result Image visible source=No_Result.png"));
         }
 
         [Fact]
         public void StoppedServiceShowsTheConnectionImage()
         {
             directory.Dispose();
-            Assert.Contains("alert:", app.Execute("tap hospital"));
-            Assert.Contains("img_no_result Image visible source=internet_connection.png", app.Execute("alert OK"));
+            app.Execute("tap hospital");
+            Assert.Contains("alert:", Shows("alert:"));
+            app.Execute("alert OK");
+            Assert.Contains("img_no_result Image visible source=internet_connection.png", Shows("img_no_result Image visible source=internet_connection.png"));
         }
     }
 }

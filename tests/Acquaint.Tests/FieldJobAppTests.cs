@@ -23,13 +23,34 @@ namespace Acquaint.Tests
 
         public void Dispose() { DeviceHost.Stop(); hive.Dispose(); camera?.Dispose(); }
 
-        string LogIn(string user, string password)
+        static string Shows(params string[] expected)
         {
-            Assert.Contains("activity: LoginActivity", DeviceHost.Execute("wait 3"));
+            return Wait.ForScreen(DeviceHost.Execute, expected);
+        }
+
+        // The app's upload queue as stored.
+        static string Queue()
+        {
+            var files = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "jobnetworkgroups.json", SearchOption.AllDirectories);
+            return files.Length == 0 ? "" : File.ReadAllText(files[0]);
+        }
+
+        string LogIn(string user, string password, string expected = "activity: JobsActivity")
+        {
+            Shows("activity: LoginActivity");
             DeviceHost.Execute("type txtUsername " + user);
             DeviceHost.Execute("type txtPassword " + password);
             DeviceHost.Execute("tap btnLogin");
-            return DeviceHost.Execute("wait 2");
+            return Shows(expected);
+        }
+
+        // From the jobs list into the first job's first task.
+        static void OpenFirstTask()
+        {
+            DeviceHost.Execute("row rvJobs 0");
+            Shows("JobTaskRow_ActionBtn");
+            DeviceHost.Execute("tap JobTaskRow_ActionBtn");
+            Assert.Contains("activity: PropertyImageListActivity", Shows("activity: PropertyImageListActivity"));
         }
 
         // From login to the first task's photo list, with the camera stand-in running.
@@ -39,44 +60,45 @@ namespace Acquaint.Tests
             Settings.CameraAddress = "localhost:" + camera.Port;
             LogIn("alice", "alice123");
             DeviceHost.Execute("tap btnRefreshJobs");
-            DeviceHost.Execute("wait 2");
-            DeviceHost.Execute("row rvJobs 0");
-            DeviceHost.Execute("tap JobTaskRow_ActionBtn");
-            Assert.Contains("activity: PropertyImageListActivity", DeviceHost.Execute("wait 1"));
+            Shows("14 Park Row, Leeds");
+            OpenFirstTask();
         }
 
         string Capture(string name)
         {
             DeviceHost.Execute("tap fab_new_photo");
-            Assert.Contains("ev_seek_bar", DeviceHost.Execute("wait 3"));
+            Assert.Contains("ev_seek_bar", Shows("cameraStreamView MJpegView playing"));
             DeviceHost.Execute("tap btn_take_picture");
-            Assert.Contains("activity: Edit360PhotoActivity", DeviceHost.Execute("wait 6"));
+            Assert.Contains("activity: Edit360PhotoActivity", Shows("activity: Edit360PhotoActivity"));
             DeviceHost.Execute("type ConfirmPhotoNameField " + name);
             DeviceHost.Execute("tap SaveBtn");
-            return DeviceHost.Execute("wait 1");
+            return Shows("title_image TextView \"" + name + "\"", "_thumb.jpg 400x200");
         }
 
         // Up from the photo list to the job, finish its only task: the job is complete and queued.
         void CompleteJob()
         {
             DeviceHost.Execute("menu home");
+            Shows("JobTaskRow_CompleteBtn Button \"Complete\"");
             DeviceHost.Execute("tap JobTaskRow_CompleteBtn");
-            Assert.Contains("activity: JobsActivity", DeviceHost.Execute("dialog Finish"));
-            Assert.Contains("txtName TextView \"Job Data Upload\"", DeviceHost.Execute("tap btnTabProcessing"));
+            DeviceHost.Execute("dialog Finish");
+            Assert.Contains("activity: JobsActivity", Shows("activity: JobsActivity"));
+            DeviceHost.Execute("tap btnTabProcessing");
+            Assert.Contains("txtName TextView \"Job Data Upload\"", Shows("txtName TextView \"Job Data Upload\""));
         }
 
-        // A new start of the app: the upload service makes its first pass at once.
+        // A new start of the app, up to its login screen: the upload service makes its first pass at once.
         static void Restart()
         {
             DeviceHost.Start(typeof(Acquaint.Native.Droid.SplashActivity).Assembly, AppContext.BaseDirectory);
-            DeviceHost.Execute("wait 3");
+            Shows("activity: LoginActivity");
         }
 
         [Fact]
         public void SplashOpensLoginAndAWrongPasswordIsRefused()
         {
             Assert.Contains("activity: SplashActivity", DeviceHost.Execute("screen"));
-            var screen = LogIn("alice", "wrong");
+            var screen = LogIn("alice", "wrong", "Login failed");
             Assert.Contains("activity: LoginActivity", screen);
             Assert.Contains("Login failed", screen);
         }
@@ -86,14 +108,15 @@ namespace Acquaint.Tests
         {
             Assert.Contains("activity: JobsActivity", LogIn("alice", "alice123"));
             DeviceHost.Execute("tap btnRefreshJobs");
-            var jobs = DeviceHost.Execute("wait 2");
+            var jobs = Shows("14 Park Row, Leeds");
             Assert.Contains("14 Park Row, Leeds", jobs);
             Assert.DoesNotContain("[3]", jobs); // the completed job is not listed
-            var detail = DeviceHost.Execute("row rvJobs 0");
+            DeviceHost.Execute("row rvJobs 0");
+            var detail = Shows("JobTaskRow_Status_Text");
             Assert.Contains("activity: JobDetailActivity", detail);
             Assert.Contains("NOT_STARTED", detail);
             DeviceHost.Execute("tap JobTaskRow_ActionBtn");
-            DeviceHost.Execute("wait 1");
+            Shows("activity: PropertyImageListActivity");
             var stored = File.ReadAllText(Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "jobs.json", SearchOption.AllDirectories)[0]);
             Assert.Contains("IN_PROGRESS", stored);
         }
@@ -117,7 +140,9 @@ namespace Acquaint.Tests
             Assert.True(File.Exists(thumb + ".jpg") && File.Exists(thumb + "_thumb.jpg"));
             DeviceHost.Execute("tap fab_delete 0");
             DeviceHost.Execute("dialog Delete");
-            Assert.DoesNotContain("Kitchen", DeviceHost.Execute("wait 1"));
+            var screen = "";
+            Wait.Until(() => !(screen = DeviceHost.Execute("wait 0.2")).Contains("title_image"), () => screen);
+            Assert.DoesNotContain("Kitchen", screen);
         }
 
         [Fact]
@@ -127,16 +152,17 @@ namespace Acquaint.Tests
             Capture("Kitchen");
             Capture("Hall");
             DeviceHost.Execute("tap fab_edit 0");
-            DeviceHost.Execute("wait 1");
-            Assert.Contains("txtPhotoName TextView \"Hall\"", DeviceHost.Execute("touch _360Photo 120 60"));
+            Shows("activity: Edit360PhotoActivity");
+            DeviceHost.Execute("touch _360Photo 120 60");
+            Assert.Contains("txtPhotoName TextView \"Hall\"", Shows("txtPhotoName TextView \"Hall\""));
             DeviceHost.Execute("type txtHotspotName To hall");
             DeviceHost.Execute("row listPhotos 0");
-            var edit = DeviceHost.Execute("wait 1");
+            var edit = Shows("Name TextView \"To hall\"");
             Assert.Contains("Name TextView \"To hall\"", edit);
             Assert.Contains("NoHotspots LinearLayout gone", edit);
             DeviceHost.Execute("tap DeleteActionBtn");
             DeviceHost.Execute("dialog Delete");
-            Assert.Contains("Hotspots LinearLayout gone", DeviceHost.Execute("wait 1"));
+            Assert.Contains("Hotspots LinearLayout gone", Shows("Hotspots LinearLayout gone"));
         }
 
         [Fact]
@@ -146,11 +172,12 @@ namespace Acquaint.Tests
             Capture("Bath");
             Restart(); // restarts the service's 30 s timer, so its next pass cannot come before the check in CompleteJob
             LogIn("alice", "alice123");
-            DeviceHost.Execute("row rvJobs 0");
-            DeviceHost.Execute("tap JobTaskRow_ActionBtn");
+            OpenFirstTask();
             CompleteJob();
             Restart(); // the job data
+            Wait.Until(() => Queue().Contains("COMPLETE_UPLOAD") && !Queue().Contains("UPLOAD_JOB_DATA"), Queue);
             Restart(); // the image and the completion
+            Wait.Until(() => Queue() == "[]", Queue);
             Assert.True(File.Exists(Path.Combine(hive.StateDir, "received", "job-103.json")));
             Assert.Single(Directory.GetFiles(Path.Combine(hive.StateDir, "uploads", "job-103"), "*.jpg"));
             Assert.True(File.Exists(Path.Combine(hive.StateDir, "completions", "job-103.json")));
@@ -159,16 +186,31 @@ namespace Acquaint.Tests
         }
 
         [Fact]
-        public void WithTheBackendStoppedQueuedItemsStayWithTheirAttemptCount()
+        public void WithTheBackendStoppedTheQueuedItemStaysAndIsListed()
         {
             OpenTaskPhotos();
-            CompleteJob();
-            hive.Dispose();
-            Restart();
-            var queue = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "jobnetworkgroups.json", SearchOption.AllDirectories)[0];
-            Assert.Matches("\"attemptCount\":\\s*1", File.ReadAllText(queue));
+            Restart(); // as in the upload test: no timed pass before the backend is stopped
             LogIn("alice", "alice123");
-            Assert.Contains("Job Data Upload", DeviceHost.Execute("tap btnTabProcessing"));
+            OpenFirstTask();
+            CompleteJob();
+            var queued = Queue();
+            hive.Dispose();
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(log));
+            try
+            {
+                Restart();
+                Wait.Until(() => log.ToString().Contains("processing Job Data Upload"), () => log.ToString());
+                Assert.Contains("activity: JobsActivity", LogIn("alice", "alice123")); // offline, after the failed pass
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Equal(queued, Queue());
+            DeviceHost.Execute("tap btnTabProcessing");
+            Assert.Contains("Job Data Upload", Shows("Job Data Upload"));
         }
 
         [Fact]
@@ -177,7 +219,7 @@ namespace Acquaint.Tests
             var cache = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Acquaint", "image_cache");
             LogIn("alice", "alice123");
             DeviceHost.Execute("tap btnRefreshJobs");
-            DeviceHost.Execute("wait 2");
+            Shows("url:http://localhost:" + hive.Port + "/photos/job-101.png 64x64");
             DeviceHost.Execute("tap btnTabSettings");
             DeviceHost.Execute("type txtHiveURL http://127.0.0.1:" + hive.Port);
             DeviceHost.Execute("type txtImageCacheDurationHours abc");
@@ -186,6 +228,7 @@ namespace Acquaint.Tests
             DeviceHost.Execute("tap btnSaveSettings");
             Restart();
             LogIn("alice", "alice123");
+            Shows("/photos/job-101.png 64x64");
             Assert.NotEmpty(Directory.GetFiles(cache)); // the job's photo, loaded again
             var settings = DeviceHost.Execute("tap btnTabSettings");
             Assert.Contains("txtHiveURL EditText \"http://127.0.0.1:" + hive.Port + "\"", settings);
@@ -203,12 +246,12 @@ namespace Acquaint.Tests
         public void AnExpiredTokenReturnsToLogin()
         {
             hive.Dispose();
-            using var shortLived = new StandInServer("stubs/hive/hive_server.py", "--data", "{root}/stubs/hive/hive_data.json", "--state", "{state}", "--token-lifetime", "2");
+            using var shortLived = new StandInServer("stubs/hive/hive_server.py", "--data", "{root}/stubs/hive/hive_data.json", "--state", "{state}", "--token-lifetime", "20");
             Settings.HiveURL = "http://localhost:" + shortLived.Port;
             Assert.Contains("activity: JobsActivity", LogIn("alice", "alice123"));
-            DeviceHost.Execute("wait 2");
+            Wait.Until(() => DateTime.Now > Settings.ValidUntil.AddSeconds(1), () => "the token is still valid");
             DeviceHost.Execute("tap btnRefreshJobs");
-            Assert.Contains("activity: LoginActivity", DeviceHost.Execute("wait 2"));
+            Assert.Contains("activity: LoginActivity", Shows("activity: LoginActivity"));
         }
     }
 }

@@ -1,7 +1,9 @@
-// Test helpers: an isolated settings/app-data folder and the stand-in servers (Python scripts, the camera's dll) on free ports.
+// Test helpers: an isolated settings/app-data folder, the stand-in servers (Python scripts, the camera's dll) on free ports,
+// and waiting for what a step expects.
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
@@ -29,6 +31,35 @@ namespace Acquaint.Tests
         }
     }
 
+    static class Wait
+    {
+        static readonly TimeSpan Limit = TimeSpan.FromSeconds(30);
+
+        /// <summary>Checks again every short while until done() holds; fails with what() after the limit.</summary>
+        public static void Until(Func<bool> done, Func<string> what)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                if (watch.Elapsed > Limit) Xunit.Assert.Fail("not seen within " + Limit.TotalSeconds + " s: " + what());
+                Thread.Sleep(200);
+            }
+        }
+
+        /// <summary>A host's screen once it shows every expected text; the host's main loop runs meanwhile.</summary>
+        public static string ForScreen(Func<string, string> execute, params string[] expected)
+        {
+            var watch = Stopwatch.StartNew();
+            var screen = execute("screen");
+            while (!expected.All(screen.Contains))
+            {
+                if (watch.Elapsed > Limit) Xunit.Assert.Fail("not shown within " + Limit.TotalSeconds + " s: " + string.Join(", ", expected) + "\n" + screen);
+                screen = execute("wait 0.2");
+            }
+            return screen;
+        }
+    }
+
     sealed class StandInServer : IDisposable
     {
         public readonly int Port;
@@ -47,11 +78,12 @@ namespace Acquaint.Tests
             process = Process.Start(psi);
             process.OutputDataReceived += (s, e) => { }; process.BeginOutputReadLine();
             process.ErrorDataReceived += (s, e) => { }; process.BeginErrorReadLine();
-            for (int i = 0; i < 100; i++)
-            {
-                try { using (new TcpClient("127.0.0.1", Port)) return; } catch (SocketException) { Thread.Sleep(100); }
-            }
-            throw new Exception("server did not start: " + script);
+            Wait.Until(() => Answers(Port), () => "server did not start: " + script);
+        }
+
+        static bool Answers(int port)
+        {
+            try { using (new TcpClient("127.0.0.1", port)) return true; } catch (SocketException) { return false; }
         }
 
         public void Dispose() { try { process.Kill(true); process.WaitForExit(); } catch (Exception) { } }
