@@ -1,5 +1,5 @@
 // Stands in for Android.Graphics (Bitmap, BitmapFactory, Canvas, Paint, Color) and Android.Media.ThumbnailUtils,
-// handing on to SkiaSharp for real decoding, scaling, drawing and JPEG/PNG output.
+// handing on to SkiaSharp for real decoding, scaling, drawing and JPEG output.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -16,13 +16,6 @@ namespace Android.Graphics
         public byte A { get; }
         public static Color Red => new Color(255, 0, 0);
         public static Color Orange => new Color(255, 165, 0);
-        public static Color Black => new Color(0, 0, 0);
-        public static Color White => new Color(255, 255, 255);
-        public static Color Gray => new Color(128, 128, 128);
-        public static Color Green => new Color(0, 128, 0);
-        public static Color Blue => new Color(0, 0, 255);
-        public static Color Transparent => new Color(0, 0, 0, 0);
-        public static Color ParseColor(string s) { var c = SKColor.Parse(s); return new Color(c.Red, c.Green, c.Blue, c.Alpha); }
         public bool Equals(Color o) => R == o.R && G == o.G && B == o.B && A == o.A;
         public override bool Equals(object o) => o is Color c && Equals(c);
         public override int GetHashCode() => (A << 24) | (R << 16) | (G << 8) | B;
@@ -35,20 +28,14 @@ namespace Android.Graphics
     {
         internal readonly SKBitmap Sk;
         internal Bitmap(SKBitmap sk) { Sk = sk; }
-        internal static Bitmap Wrap(SKBitmap sk) => new Bitmap(sk);
         public int Width => Sk.Width;
         public int Height => Sk.Height;
-        public bool IsRecycled { get; private set; }
-        public void Recycle() { IsRecycled = true; }
 
-        public enum Config { Argb8888 }
         public sealed class CompressFormat
         {
             internal readonly SKEncodedImageFormat Format;
             CompressFormat(SKEncodedImageFormat f) { Format = f; }
             public static readonly CompressFormat Jpeg = new CompressFormat(SKEncodedImageFormat.Jpeg);
-            public static readonly CompressFormat Png = new CompressFormat(SKEncodedImageFormat.Png);
-            public static readonly CompressFormat Webp = new CompressFormat(SKEncodedImageFormat.Webp);
         }
 
         public bool Compress(CompressFormat format, int quality, Stream stream)
@@ -59,7 +46,6 @@ namespace Android.Graphics
             return true;
         }
 
-        public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(new SKBitmap(width, height));
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
         {
             var dst = src.Sk.Resize(new SKImageInfo(Math.Max(1, dstWidth), Math.Max(1, dstHeight)), new SKSamplingOptions(filter ? SKFilterMode.Linear : SKFilterMode.Nearest));
@@ -84,8 +70,6 @@ namespace Android.Graphics
             Array.Copy(data, offset, copy, 0, length);
             return Wrap(SKBitmap.Decode(copy));
         }
-        public static Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length) => Task.FromResult(DecodeByteArray(data, offset, length));
-        public static Bitmap DecodeStream(Stream stream) => stream == null ? null : Wrap(SKBitmap.Decode(stream));
         /// <summary>Decodes the app's Resources/drawable/NAME.* file; a missing or unreadable file gives a blank 64x64 bitmap.</summary>
         public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id)
         {
@@ -99,7 +83,6 @@ namespace Android.Graphics
     {
         public Color Color { get; set; }
         public float StrokeWidth { get; set; }
-        public float TextSize { get; set; }
         public bool AntiAlias { get; set; }
         internal Style PaintStyle = Style.Fill;
         public void SetStyle(Style style) => PaintStyle = style;
@@ -109,8 +92,6 @@ namespace Android.Graphics
             internal readonly SKPaintStyle Sk;
             Style(SKPaintStyle s) { Sk = s; }
             public static readonly Style Fill = new Style(SKPaintStyle.Fill);
-            public static readonly Style Stroke = new Style(SKPaintStyle.Stroke);
-            public static readonly Style FillAndStroke = new Style(SKPaintStyle.StrokeAndFill);
         }
 
         internal SKPaint ToSk() => new SKPaint { Color = Color.Sk, StrokeWidth = StrokeWidth, Style = PaintStyle.Sk, IsAntialias = AntiAlias };
@@ -122,17 +103,12 @@ namespace Android.Graphics
         public Canvas(Bitmap bitmap) { Sk = new SKCanvas(bitmap.Sk); Width = bitmap.Width; Height = bitmap.Height; }
         public int Width { get; }
         public int Height { get; }
-        /// <summary>What was drawn, for the host's screen (e.g. "bitmap 200x100 at 0,0", "circle 10,20").</summary>
-        internal readonly System.Collections.Generic.List<string> Drawn = new System.Collections.Generic.List<string>();
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint)
         {
-            Drawn.Add("bitmap " + bitmap.Width + "x" + bitmap.Height);
             using var p = paint?.ToSk();
             Sk.DrawBitmap(bitmap.Sk, left, top, p);
         }
-        public void DrawCircle(float cx, float cy, float radius, Paint paint) { Drawn.Add("circle " + cx + "," + cy); using var p = paint.ToSk(); Sk.DrawCircle(cx, cy, radius, p); }
-        public void DrawColor(Color color) => Sk.Clear(color.Sk);
-        public void DrawRect(float left, float top, float right, float bottom, Paint paint) { using var p = paint.ToSk(); Sk.DrawRect(left, top, right - left, bottom - top, p); }
+        public void DrawCircle(float cx, float cy, float radius, Paint paint) { using var p = paint.ToSk(); Sk.DrawCircle(cx, cy, radius, p); }
     }
 }
 

@@ -3,18 +3,14 @@ using System;
 
 namespace Android.Runtime
 {
-    public interface IJavaObject : IDisposable { IntPtr Handle { get; } }
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public interface IJavaObject : IDisposable { }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
     public sealed class RegisterAttribute : Attribute
     {
         public RegisterAttribute(string name) { Name = name; }
-        public RegisterAttribute(string name, string signature, string connector) { Name = name; Signature = signature; Connector = connector; }
+        public RegisterAttribute(string name, string signature, string connector) { Name = name; }
         public string Name { get; }
-        public string Signature { get; set; }
-        public string Connector { get; set; }
-        public bool DoNotGenerateAcw { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
@@ -45,15 +41,11 @@ namespace Java.Lang
 {
     public class Object : Android.Runtime.IJavaObject
     {
-        static long next;
-        readonly IntPtr handle = new IntPtr(System.Threading.Interlocked.Increment(ref next));
-        public IntPtr Handle => handle;
         public virtual void Dispose() { }
 
         public static implicit operator Object(int value) => new Integer(value);
         public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static explicit operator int(Object value) => ((Integer)value).IntValue();
-        public static explicit operator string(Object value) => value?.ToString();
     }
 
     public sealed class Void : Object { Void() { } }
@@ -64,8 +56,6 @@ namespace Java.Lang
         public Integer(int value) { this.value = value; }
         public int IntValue() => value;
         public override string ToString() => value.ToString();
-        public override bool Equals(object o) => o is Integer i && i.value == value;
-        public override int GetHashCode() => value;
     }
 
     public sealed class String : Object
@@ -73,8 +63,6 @@ namespace Java.Lang
         readonly string value;
         public String(string value) { this.value = value; }
         public override string ToString() => value;
-        public override bool Equals(object o) => o is String s && s.value == value;
-        public override int GetHashCode() => value.GetHashCode();
     }
 
     public sealed class Double : Object
@@ -83,13 +71,6 @@ namespace Java.Lang
         public Double(double value) { this.value = value; }
         public double DoubleValue() => value;
         public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        public override bool Equals(object o) => o is Double d && d.value.Equals(value);
-        public override int GetHashCode() => value.GetHashCode();
-    }
-
-    public class RuntimeException : System.Exception
-    {
-        public RuntimeException(string message) : base(message) { }
     }
 
     /// <summary>A background thread; Dispose drops the peer only, the thread goes on as on Android until the app's process ends (DeviceHost.Stop).</summary>

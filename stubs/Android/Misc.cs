@@ -1,6 +1,5 @@
-// Stands in for Android.Util (IAttributeSet, Log, Pair), Android.Net (ConnectivityManager, Uri), Android.Locations (Geocoder)
+// Stands in for Android.Util (IAttributeSet, Pair), Android.Net (ConnectivityManager, Uri), Android.Locations (Geocoder)
 // and the Android.Resource framework ids.
-using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -20,20 +19,9 @@ namespace Android.Util
 {
     public interface IAttributeSet { }
 
-    public static class Log
-    {
-        public static int Debug(string tag, string msg) { Console.Error.WriteLine("D/" + tag + ": " + msg); return 0; }
-        public static int Info(string tag, string msg) { Console.Error.WriteLine("I/" + tag + ": " + msg); return 0; }
-        public static int Warn(string tag, string msg) { Console.Error.WriteLine("W/" + tag + ": " + msg); return 0; }
-        public static int Error(string tag, string msg) { Console.Error.WriteLine("E/" + tag + ": " + msg); return 0; }
-    }
-
     public class Pair : Java.Lang.Object
     {
-        public Pair(Java.Lang.Object first, Java.Lang.Object second) { First = first; Second = second; }
-        public Java.Lang.Object First { get; }
-        public Java.Lang.Object Second { get; }
-        public static Pair Create(Java.Lang.Object first, Java.Lang.Object second) => new Pair(first, second);
+        public static Pair Create(Java.Lang.Object first, Java.Lang.Object second) => new Pair();
     }
 }
 
@@ -50,8 +38,6 @@ namespace Android.Net
     public class NetworkInfo : Java.Lang.Object
     {
         public bool IsConnected => true;
-        public bool IsConnectedOrConnecting => true;
-        public bool IsAvailable => true;
     }
 
     /// <summary>The device's network: connected unless the host's `network off` turned it off.</summary>
@@ -75,8 +61,6 @@ namespace Android.Locations
     public class Geocoder : Java.Lang.Object
     {
         public Geocoder(Android.Content.Context context) { }
-        public static bool IsPresent => false;
         public Task<IList<Address>> GetFromLocationNameAsync(string locationName, int maxResults) => Task.FromResult<IList<Address>>(new List<Address>());
-        public IList<Address> GetFromLocationName(string locationName, int maxResults) => new List<Address>();
     }
 }

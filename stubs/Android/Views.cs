@@ -10,7 +10,7 @@ using Android.Util;
 
 namespace Android.Views
 {
-    public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+    public enum ViewStates { Visible = 0, Gone = 8 }
 
     public class View : Java.Lang.Object
     {
@@ -19,7 +19,6 @@ namespace Android.Views
         /// <summary>Notional size of a view's canvas when the host draws it (no measuring).</summary>
         internal const int CanvasWidth = 1080, CanvasHeight = 720;
         internal bool Dirty;
-        internal string LastDrawn;
         IOnClickListener clickListener;
 
         public View(Context context) { Context = context; }
@@ -27,17 +26,13 @@ namespace Android.Views
         public View(Context context, IAttributeSet attrs, int defStyle) : this(context) { }
 
         public Context Context { get; }
-        public Android.Content.Res.Resources Resources => Android.Content.Res.Resources.Instance;
         public int Id { get; set; }
         public ViewStates Visibility { get; set; }
         public virtual bool Enabled { get; set; } = true;
         public Java.Lang.Object Tag { get; set; }
         public IViewParent Parent { get; internal set; }
-        public int Width => CanvasWidth;
-        public int Height => CanvasHeight;
 
         public event EventHandler Click;
-        public event EventHandler<TouchEventArgs> Touch;
 
         public void SetOnClickListener(IOnClickListener listener) => clickListener = listener;
         public virtual bool PerformClick()
@@ -48,7 +43,6 @@ namespace Android.Views
             clickListener?.OnClick(this);
             return handled;
         }
-        internal bool HasClick => Click != null || clickListener != null;
 
         public View FindViewById(int id) => id == Id && id != 0 ? this : FindInChildren(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
@@ -56,34 +50,18 @@ namespace Android.Views
 
         public void Invalidate() => Dirty = true;
         public void PostInvalidate() => Dirty = true;
-        public bool Post(Action action) { MainLoop.Instance.Enqueue(action); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { MainLoop.Instance.PostDelayed(action, delayMillis); return true; }
-        public void RequestFocus() { }
 
         protected virtual void OnDraw(Canvas canvas) { }
         internal void PerformDraw(Canvas canvas) { Dirty = false; OnDraw(canvas); }
         internal bool OverridesOnDraw => GetType().GetMethod("OnDraw", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).DeclaringType != typeof(View);
 
         public virtual bool OnTouchEvent(MotionEvent e) => false;
-        internal bool DispatchTouch(MotionEvent e)
-        {
-            if (Touch != null) { var a = new TouchEventArgs(true, e); Touch(this, a); if (a.Handled) return true; }
-            return OnTouchEvent(e);
-        }
 
         /// <summary>The state the host prints for this view (text, checked, progress, image ...).</summary>
         internal virtual string Describe()
         {
             var own = GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType;
-            var s = own != typeof(View) && own != typeof(Java.Lang.Object) && own != typeof(object) ? ToString() : "";
-            return LastDrawn == null ? s : (s.Length > 0 ? s + " " : "") + "drawn: " + LastDrawn;
-        }
-
-        public class TouchEventArgs : EventArgs
-        {
-            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
-            public bool Handled { get; set; }
-            public MotionEvent Event { get; }
+            return own != typeof(View) && own != typeof(Java.Lang.Object) && own != typeof(object) ? ToString() : "";
         }
     }
 
@@ -92,7 +70,6 @@ namespace Android.Views
     public class ViewGroup : View, IViewParent
     {
         internal readonly List<View> Children = new List<View>();
-        public ViewGroup(Context context) : base(context) { }
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         // Like a layout pass: runs once after the current message, however often it is asked for before then.
@@ -104,8 +81,6 @@ namespace Android.Views
             MainLoop.Instance.Enqueue(() => { layoutPending = false; pass(); });
         }
 
-        public int ChildCount => Children.Count;
-        public View GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;
         public virtual void AddView(View child)
         {
             (child.Parent as ViewGroup)?.Children.Remove(child);
@@ -122,14 +97,6 @@ namespace Android.Views
                 if (v != null) return v;
             }
             return null;
-        }
-
-        public class LayoutParams : Java.Lang.Object
-        {
-            public const int MatchParent = -1, WrapContent = -2;
-            public LayoutParams(int width, int height) { Width = width; Height = height; }
-            public int Width { get; set; }
-            public int Height { get; set; }
         }
     }
 
@@ -148,33 +115,25 @@ namespace Android.Views
         }
     }
 
-    [Flags] public enum WindowManagerFlags { DrawsSystemBarBackgrounds = unchecked((int)0x80000000), KeepScreenOn = 0x80, Fullscreen = 0x400 }
-    [Flags] public enum SoftInput { StateHidden = 2, AdjustResize = 0x10 }
+    [Flags] public enum WindowManagerFlags { DrawsSystemBarBackgrounds = unchecked((int)0x80000000) }
 
     public class Window : Java.Lang.Object
     {
-        public WindowManagerFlags Flags { get; private set; }
-        public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
-        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
-        public void SetSoftInputMode(SoftInput mode) { }
+        public void AddFlags(WindowManagerFlags flags) { }
     }
 
     public interface IMenuItem
     {
         int ItemId { get; }
-        string TitleFormatted { get; }
     }
-
-    public interface IMenu { }
 
     internal sealed class MenuItem : Java.Lang.Object, IMenuItem
     {
-        public MenuItem(int id, string title) { ItemId = id; TitleFormatted = title; }
+        public MenuItem(int id) { ItemId = id; }
         public int ItemId { get; }
-        public string TitleFormatted { get; }
     }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+    public enum MotionEventActions { Down = 0, Up = 1, Move = 2 }
 
     public sealed class MotionEvent : Java.Lang.Object
     {
@@ -183,8 +142,6 @@ namespace Android.Views
         public MotionEventActions Action { get; }
         public float GetX() => x;
         public float GetY() => y;
-        public float RawX => x;
-        public float RawY => y;
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
     }
 }

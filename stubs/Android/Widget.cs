@@ -9,17 +9,9 @@ using Android.Host;
 using Android.Util;
 using Android.Views;
 
-namespace Android.Text
-{
-    public class TextChangedEventArgs : EventArgs
-    {
-        public TextChangedEventArgs(string text) { Text = text; }
-        public string Text { get; }
-    }
-}
-
 namespace Android.Text.Method
 {
+    /// <summary>Nothing uses it; an app file imports its namespace.</summary>
     public class ScrollingMovementMethod : Java.Lang.Object { }
 }
 
@@ -33,18 +25,11 @@ namespace Android.Widget
         public string Text
         {
             get => text;
-            set { text = value ?? ""; TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(text)); AfterTextChanged?.Invoke(this, EventArgs.Empty); }
+            set => text = value ?? "";
         }
         public string Hint { get; set; }
         public Color HintTextColor { get; private set; }
-        public Color TextColor { get; private set; }
         public void SetHintTextColor(Color color) => HintTextColor = color;
-        public void SetTextColor(Color color) => TextColor = color;
-        public void SetText(string value, BufferType type) => Text = value;
-        public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
-        public event EventHandler AfterTextChanged;
-        public Java.Lang.Object MovementMethod { get; set; }
-        public enum BufferType { Normal = 0, Editable = 2 }
         internal override string Describe()
         {
             var s = "\"" + Text + "\"";
@@ -56,7 +41,6 @@ namespace Android.Widget
 
     public class EditText : TextView
     {
-        public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
         internal bool Password;
         internal override string Describe() => Password ? "\"" + new string('*', Text.Length) + "\"" : base.Describe();
@@ -64,7 +48,6 @@ namespace Android.Widget
 
     public class Button : TextView
     {
-        public Button(Context context) : base(context) { }
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -75,32 +58,22 @@ namespace Android.Widget
         public bool Checked
         {
             get => isChecked;
-            set { if (isChecked == value) return; isChecked = value; CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value)); }
+            set { if (isChecked == value) return; isChecked = value; CheckedChange?.Invoke(this, new CheckedChangeEventArgs()); }
         }
-        public void Toggle() => Checked = !Checked;
-        public override bool PerformClick() { if (!Enabled) return false; Toggle(); base.PerformClick(); return true; }
+        public override bool PerformClick() { if (!Enabled) return false; Checked = !Checked; base.PerformClick(); return true; }
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-        public class CheckedChangeEventArgs : EventArgs
-        {
-            public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; }
-            public bool IsChecked { get; }
-        }
+        public class CheckedChangeEventArgs : EventArgs { }
         internal override string Describe() => (Checked ? "[on]" : "[off]") + (Text.Length > 0 ? " " + base.Describe() : "");
     }
 
     public class Switch : CompoundButton { public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { } }
-    public class CheckBox : CompoundButton { public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { } }
-    public class RadioButton : CompoundButton { public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { } }
 
     public class ImageView : View
     {
-        public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         /// <summary>What the view shows: "drawable/NAME", "file:PATH", "url:URL" or a bitmap size.</summary>
         public string ImageSource { get; internal set; }
-        public Bitmap Bitmap { get; internal set; }
-        public void SetImageResource(int resId) { ImageSource = "drawable/" + ResourceTable.Name(resId); Bitmap = null; }
-        public void SetImageBitmap(Bitmap bm) { Bitmap = bm; ImageSource = bm == null ? null : "bitmap " + bm.Width + "x" + bm.Height; }
+        public void SetImageResource(int resId) => ImageSource = "drawable/" + ResourceTable.Name(resId);
         internal override string Describe() => ImageSource == null ? "image: none" : "image: " + ImageSource;
     }
 
@@ -108,28 +81,18 @@ namespace Android.Widget
 
     public class LinearLayout : ViewGroup { public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { } }
     public class RelativeLayout : ViewGroup { public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { } }
-    public class FrameLayout : ViewGroup
-    {
-        public FrameLayout(Context context) : base(context) { }
-        public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
+    public class FrameLayout : ViewGroup { public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { } }
     public class ScrollView : FrameLayout { public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { } }
-    public class HorizontalScrollView : FrameLayout { public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { } }
-    public class TableLayout : LinearLayout { public TableLayout(Context context, IAttributeSet attrs) : base(context, attrs) { } }
-    public class TableRow : LinearLayout { public TableRow(Context context, IAttributeSet attrs) : base(context, attrs) { } }
-    public class GridLayout : ViewGroup { public GridLayout(Context context, IAttributeSet attrs) : base(context, attrs) { } }
-    public class Space : View { public Space(Context context, IAttributeSet attrs) : base(context, attrs) { } }
 
     public class ProgressBar : View
     {
         int progress;
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int Max { get; set; } = 100;
-        public bool Indeterminate { get; set; }
         public int Progress { get => progress; set => SetProgress(value, false); }
         public virtual void SetProgress(int value, bool animate) => SetProgressInternal(value, false);
         internal virtual void SetProgressInternal(int value, bool fromUser) { progress = Math.Max(0, Math.Min(Max, value)); }
-        internal override string Describe() => Indeterminate ? "busy" : "progress " + Progress + "/" + Max;
+        internal override string Describe() => "progress " + Progress + "/" + Max;
     }
 
     public class SeekBar : ProgressBar
@@ -140,26 +103,24 @@ namespace Android.Widget
         {
             var before = Progress;
             base.SetProgressInternal(value, fromUser);
-            if (Progress != before || fromUser) ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, fromUser));
+            if (Progress != before || fromUser) ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(Progress, fromUser));
         }
         internal void SetFromUser(int value) => SetProgressInternal(value, true);
         public class ProgressChangedEventArgs : EventArgs
         {
-            public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; }
-            public SeekBar SeekBar { get; }
+            public ProgressChangedEventArgs(int progress, bool fromUser) { Progress = progress; FromUser = fromUser; }
             public int Progress { get; }
             public bool FromUser { get; }
         }
     }
 
-    public enum ToastLength { Short = 0, Long = 1 }
+    public enum ToastLength { Short = 0 }
 
     public class Toast : Java.Lang.Object
     {
         readonly string text;
         Toast(string text) { this.text = text; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(ResourceTable.GetString(resId));
         public void Show() => DeviceHost.ShowToast(text);
     }
 
@@ -216,7 +177,6 @@ namespace Android.Widget
             }
         }
 
-        public event EventHandler<ChildClickEventArgs> ChildClick;
         internal void ClickRow(int index)
         {
             int i = 0;
@@ -224,23 +184,9 @@ namespace Android.Widget
             {
                 if (i++ == index) { Rows[g].Group.PerformClick(); return; }
                 for (int c = 0; c < Rows[g].Children.Count; c++)
-                    if (i++ == index)
-                    {
-                        if (ChildClick != null) ChildClick(this, new ChildClickEventArgs(g, c, Rows[g].Children[c]));
-                        else Rows[g].Children[c].PerformClick();
-                        return;
-                    }
+                    if (i++ == index) { Rows[g].Children[c].PerformClick(); return; }
             }
             throw new ArgumentException("no row " + index);
-        }
-
-        public class ChildClickEventArgs : EventArgs
-        {
-            public ChildClickEventArgs(int groupPosition, int childPosition, View clickedView) { GroupPosition = groupPosition; ChildPosition = childPosition; ClickedView = clickedView; }
-            public int GroupPosition { get; }
-            public int ChildPosition { get; }
-            public View ClickedView { get; }
-            public bool Handled { get; set; }
         }
     }
 }
@@ -251,12 +197,8 @@ namespace Android.Support.V7.Widget
     {
         internal Android.Support.V7.App.ActionBar Bar;
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public string Title { get => Bar?.Title ?? title; set { title = value; if (Bar != null) Bar.Title = value; } }
-        string title;
-        internal override string Describe() => "\"" + Title + "\"" + (Bar != null && Bar.HomeAsUp ? " [up]" : "");
+        internal override string Describe() => "\"" + Bar?.Title + "\"" + (Bar != null && Bar.HomeAsUp ? " [up]" : "");
     }
-
-    public class CardView : Android.Widget.FrameLayout { public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { } }
 
     /// <summary>Creates and binds a holder for every item (no recycling window), so each row can be read and clicked.</summary>
     public class RecyclerView : ViewGroup
@@ -272,9 +214,6 @@ namespace Android.Support.V7.Widget
             a.Changed += () => PostLayoutPass(Rebind);
             PostLayoutPass(Rebind);
         }
-        public Adapter GetAdapter() => adapter;
-        public void SetItemAnimator(Java.Lang.Object animator) { }
-        public bool HasFixedSize { get; set; }
 
         void Rebind()
         {
@@ -282,16 +221,12 @@ namespace Android.Support.V7.Widget
             while (Holders.Count > n) { RemoveView(Holders[Holders.Count - 1].ItemView); Holders.RemoveAt(Holders.Count - 1); }
             for (int i = 0; i < n; i++)
             {
-                int type = adapter.GetItemViewType(i);
-                if (i < Holders.Count && Holders[i].ItemViewType != type) { RemoveView(Holders[i].ItemView); Holders.RemoveAt(i); }
                 if (i >= Holders.Count || Holders[i] == null)
                 {
-                    var h = adapter.OnCreateViewHolder(this, type);
-                    h.ItemViewType = type;
+                    var h = adapter.OnCreateViewHolder(this, 0);
                     Holders.Insert(i, h);
                     AddView(h.ItemView);
                 }
-                Holders[i].AdapterPosition = i;
                 adapter.OnBindViewHolder(Holders[i], i);
             }
             Children.Clear(); foreach (var h in Holders) { Children.Add(h.ItemView); h.ItemView.Parent = this; }
@@ -303,22 +238,13 @@ namespace Android.Support.V7.Widget
             public abstract int ItemCount { get; }
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
-            public virtual int GetItemViewType(int position) => 0;
-            public virtual long GetItemId(int position) => position;
             public void NotifyDataSetChanged() => Changed?.Invoke();
-            public void NotifyItemChanged(int position) => Changed?.Invoke();
-            public void NotifyItemInserted(int position) => Changed?.Invoke();
-            public void NotifyItemRemoved(int position) => Changed?.Invoke();
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Changed?.Invoke();
         }
 
         public abstract class ViewHolder : Java.Lang.Object
         {
             protected ViewHolder(View itemView) { ItemView = itemView; }
             public View ItemView { get; }
-            public int AdapterPosition { get; internal set; }
-            public int LayoutPosition => AdapterPosition;
-            public int ItemViewType { get; internal set; }
         }
 
         public abstract class LayoutManager : Java.Lang.Object { }
@@ -326,19 +252,13 @@ namespace Android.Support.V7.Widget
 
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
-        public const int Vertical = 1, Horizontal = 0;
         public LinearLayoutManager(Context context) { }
-        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { }
-    }
-
-    public class GridLayoutManager : LinearLayoutManager
-    {
-        public GridLayoutManager(Context context, int spanCount) : base(context) { }
     }
 }
 
 namespace Android.Support.V7.Widget.Helper
 {
+    /// <summary>Nothing uses it; an app file imports its namespace.</summary>
     public class ItemTouchHelper : Java.Lang.Object { }
 }
 
@@ -369,8 +289,6 @@ namespace Android.Support.Design.Widget
 
 namespace Android.Support.V4.Content
 {
-    public static class ContextCompat
-    {
-        public static Color GetColor(Context context, int id) => Color.Black;
-    }
+    /// <summary>Nothing uses it; three app files import its namespace.</summary>
+    public static class ContextCompat { }
 }

@@ -11,7 +11,6 @@ using System.Text;
 using System.Xml.Linq;
 using Android.App;
 using Android.Content;
-using Android.OS;
 using Android.Views;
 using Android.Widget;
 
@@ -25,7 +24,6 @@ namespace Android.Host
         static readonly List<Dialog> dialogs = new List<Dialog>();
         static readonly List<string> events = new List<string>();
         static readonly Dictionary<Type, Service> services = new Dictionary<Type, Service>();
-        static readonly List<(IServiceConnection Conn, Type Service)> bindings = new();
         static readonly HashSet<Type> noHistory = new HashSet<Type>();
         static int startId;
 
@@ -38,7 +36,7 @@ namespace Android.Host
             var manifest = XDocument.Load(Path.Combine(appDir, "AndroidManifest.xml"));
             var A = ResourceTable.AndroidNs;
             var application = manifest.Root.Element("application");
-            Type Find(string name) => name == null ? null : app.GetType(name) ?? app.GetTypes().FirstOrDefault(t => t.FullName.EndsWith("." + name.TrimStart('.')) || t.Name == name);
+            Type Find(string name) => name == null ? null : app.GetType(name);
             Type launcher = null;
             foreach (var act in application?.Elements("activity") ?? Enumerable.Empty<XElement>())
             {
@@ -49,12 +47,6 @@ namespace Android.Host
                     act.Descendants("category").Any(x => (string)x.Attribute(A + "name") == "android.intent.category.LAUNCHER"))
                     launcher = t;
             }
-            foreach (var t in app.GetTypes())
-                if (t.GetCustomAttribute<ActivityAttribute>() is { } a)
-                {
-                    if (a.NoHistory) noHistory.Add(t);
-                    if (a.MainLauncher && launcher == null) launcher = t;
-                }
             if (launcher == null) throw new InvalidOperationException("the manifest names no MAIN/LAUNCHER activity");
             var appType = Find((string)application?.Attribute(A + "name")) ?? typeof(Application);
 
@@ -63,11 +55,10 @@ namespace Android.Host
             Android.Net.ConnectivityManager.Online = true;
             loop.Send(_ =>
             {
-                var ctor = appType.GetConstructor(Type.EmptyTypes);
-                var instance = (Application)(ctor != null ? ctor.Invoke(null) : Activator.CreateInstance(appType, IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer));
+                var instance = (Application)Activator.CreateInstance(appType);
                 Application.Context = instance;
                 instance.OnCreate();
-                Launch(null, new Intent(instance, launcher), -1);
+                Launch(new Intent(instance, launcher));
             }, null);
             loop.WaitIdle();
         }
@@ -90,7 +81,7 @@ namespace Android.Host
             catch (Exception) { }
             l.Stop();
             Process.Cancel();
-            lock (gate) { stack.Clear(); dialogs.Clear(); events.Clear(); services.Clear(); bindings.Clear(); noHistory.Clear(); }
+            lock (gate) { stack.Clear(); dialogs.Clear(); events.Clear(); services.Clear(); noHistory.Clear(); }
             loop = null; MainLoop.Instance = null;
         }
 
@@ -108,17 +99,17 @@ namespace Android.Host
         static Activity Top { get { lock (gate) return stack.LastOrDefault(); } }
 
         // ---- activities ----
-        internal static void StartActivity(Context from, Intent intent, Bundle options, int requestCode)
+        internal static void StartActivity(Intent intent)
         {
             if (intent.Component == null || !typeof(Activity).IsAssignableFrom(intent.Component))
             {
                 lock (gate) events.Add("intent: " + intent);
                 return;
             }
-            loop.Enqueue(() => Launch(from as Activity, intent, requestCode));
+            loop.Enqueue(() => Launch(intent));
         }
 
-        static void Launch(Activity from, Intent intent, int requestCode)
+        static void Launch(Intent intent)
         {
             var prev = Top;
             if ((intent.Flags & ActivityFlags.ClearTask) != 0)
@@ -126,18 +117,11 @@ namespace Android.Host
                 foreach (var old in stack.ToList()) Destroy(old, old == prev);
                 prev = null;
             }
-            else if ((intent.Flags & ActivityFlags.ClearTop) != 0)
-            {
-                int i = stack.FindLastIndex(x => x.GetType() == intent.Component);
-                if (i >= 0) { foreach (var old in stack.Skip(i).ToList()) Destroy(old, old == prev); prev = Top; }
-            }
             var a = (Activity)Activator.CreateInstance(intent.Component);
             a.Intent = intent;
-            if (requestCode >= 0) { a.ResultTarget = from; a.RequestCode = requestCode; }
             prev?.PerformPause();
             lock (gate) stack.Add(a);
             a.PerformCreate(null);
-            a.PerformStart();
             a.PerformResume();
             if (prev != null && stack.Contains(prev))
             {
@@ -159,10 +143,8 @@ namespace Android.Host
             if (!stack.Contains(a)) return;
             bool wasTop = a == Top;
             Destroy(a, wasTop && a.Resumed);
-            if (a.ResultTarget != null && stack.Contains(a.ResultTarget))
-                a.ResultTarget.PerformActivityResult(a.RequestCode, a.ResultCode, a.ResultData);
             var top = Top;
-            if (wasTop && top != null && !top.Resumed) { top.PerformRestart(); top.PerformStart(); top.PerformResume(); }
+            if (wasTop && top != null && !top.Resumed) top.PerformResume();
         });
 
         // ---- services ----
@@ -172,7 +154,6 @@ namespace Android.Host
             {
                 s = (Service)Activator.CreateInstance(t);
                 services[t] = s;
-                s.OnCreate();
             }
             return s;
         }
@@ -181,29 +162,8 @@ namespace Android.Host
         {
             var t = intent.Component;
             loop.Enqueue(() => GetService(t).OnStartCommand(intent, 0, ++startId));
-            return new ComponentName(t.FullName);
+            return new ComponentName();
         }
-
-        internal static bool StopService(Intent intent) => StopService(intent.Component);
-        internal static bool StopService(Type t)
-        {
-            loop.Enqueue(() => { if (services.Remove(t, out var s)) s.OnDestroy(); });
-            return true;
-        }
-
-        internal static bool BindService(Intent intent, IServiceConnection conn)
-        {
-            var t = intent.Component;
-            loop.Enqueue(() =>
-            {
-                var binder = GetService(t).OnBind(intent);
-                lock (gate) bindings.Add((conn, t));
-                conn.OnServiceConnected(new ComponentName(t.FullName), binder);
-            });
-            return true;
-        }
-
-        internal static void UnbindService(IServiceConnection conn) { lock (gate) bindings.RemoveAll(b => b.Conn == conn); }
 
         // ---- dialogs, toasts ----
         internal static void ShowDialog(Dialog d) { lock (gate) { dialogs.Remove(d); dialogs.Add(d); } }
@@ -283,9 +243,6 @@ namespace Android.Host
                             if (n < 0 || n >= rv.Holders.Count) return "no row " + n;
                             rv.Holders[n].ItemView.PerformClick(); return null;
                         case ExpandableListView ev: ev.ClickRow(n); return null;
-                        case Android.Gms.Maps.MapView mv:
-                            if (mv.Map == null || n < 0 || n >= mv.Map.Markers.Count) return "no marker " + n;
-                            mv.Map.ClickMarker(n); return null;
                         default: return "no list " + parts[0];
                     }
                 }
@@ -297,8 +254,8 @@ namespace Android.Host
                     if (v == null) return "no visible view " + parts[0];
                     float x = float.Parse(parts[1], CultureInfo.InvariantCulture), y = float.Parse(parts[2], CultureInfo.InvariantCulture);
                     DrawDirty();
-                    v.DispatchTouch(MotionEvent.Obtain(0, 0, MotionEventActions.Down, x, y, 0));
-                    v.DispatchTouch(MotionEvent.Obtain(0, 0, MotionEventActions.Up, x, y, 0));
+                    v.OnTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, x, y, 0));
+                    v.OnTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, x, y, 0));
                     return null;
                 }
                 case "back":
@@ -306,7 +263,7 @@ namespace Android.Host
                     var d = TopDialog;
                     if (d != null) { if (d.Cancelable) d.Dismiss(); return null; }
                     if (top == null) return "no activity";
-                    if (!top.Fragments.HandleBack()) top.OnBackPressed();
+                    top.OnBackPressed();
                     return null;
                 }
                 case "dialog":
@@ -320,7 +277,7 @@ namespace Android.Host
                     if (top == null) return "no activity";
                     int id = rest == "home" || rest == "up" ? Android.Resource.Id.Home : ResourceTable.Id("id", rest);
                     if (id == 0) return "no menu item " + rest;
-                    top.OnOptionsItemSelected(new MenuItem(id, rest));
+                    top.OnOptionsItemSelected(new MenuItem(id));
                     return null;
                 }
                 default: return "unknown command " + verb;
@@ -422,7 +379,6 @@ namespace Android.Host
         {
             sb.Append(new string(' ', 2 * depth)).Append(name ?? ResourceTable.Name(v.Id)).Append(' ').Append(v.GetType().Name);
             if (v.Visibility == ViewStates.Gone) sb.Append(" gone");
-            else if (v.Visibility == ViewStates.Invisible) sb.Append(" hidden");
             if (!v.Enabled) sb.Append(" disabled");
             string state;
             try { state = v.Describe(); } catch (Exception e) { state = "(" + e.GetType().Name + ")"; }

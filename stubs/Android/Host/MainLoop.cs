@@ -42,13 +42,7 @@ namespace Android.Host
             lock (queue) { queue.Enqueue(a); Touch(); Monitor.PulseAll(queue); }
         }
 
-        internal void PostDelayed(Action a, long ms)
-        {
-            var t = new Timer(_ => Enqueue(a));
-            t.Change(Math.Max(0, ms), Timeout.Infinite);
-        }
-
-        /// <summary>Counts background work (AsyncTask, HTTP requests) that idle waits should let finish.</summary>
+        /// <summary>Counts background work (the image loader's downloads) that idle waits should let finish.</summary>
         internal void BeginBusy() { Interlocked.Increment(ref busy); Touch(); }
         internal void EndBusy() { Interlocked.Decrement(ref busy); Touch(); }
         void Touch() => Interlocked.Exchange(ref lastActivity, Stopwatch.GetTimestamp());

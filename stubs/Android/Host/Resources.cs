@@ -19,11 +19,10 @@ namespace Android.Host
         static Dictionary<int, (string Type, string Name)> names = new();
         static Dictionary<string, string> strings = new();
         internal static string AppDir;
-        internal static Assembly App;
 
         internal static void Init(Assembly app, string appDir)
         {
-            App = app; AppDir = appDir;
+            AppDir = appDir;
             ids = new(); names = new(); strings = new();
             var resource = app.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("Layout") != null)
                 ?? throw new InvalidOperationException("no Resource class in " + app.GetName().Name);
@@ -47,15 +46,13 @@ namespace Android.Host
 
         internal static int Id(string type, string name) =>
             ids.TryGetValue(type, out var m) && m.TryGetValue(name, out var v) ? v : 0;
-        internal static string Name(int id) => names.TryGetValue(id, out var n) ? n.Name : id == Android.Resource.Id.Home ? "home" : id.ToString();
-        internal static bool IsType(int id, string type) => names.TryGetValue(id, out var n) && n.Type == type;
+        internal static string Name(int id) => names.TryGetValue(id, out var n) ? n.Name : id.ToString();
 
         internal static string GetString(int id)
         {
             if (names.TryGetValue(id, out var n) && strings.TryGetValue(n.Name, out var s)) return s;
             throw new Exception("Resources$NotFoundException: String resource ID #0x" + id.ToString("x"));
         }
-        internal static string GetStringByName(string name) => strings.TryGetValue(name, out var s) ? s : null;
 
         internal static string LayoutPath(int id)
         {
@@ -75,31 +72,17 @@ namespace Android.Host
             }
             return null;
         }
-
-        /// <summary>"@string/x" -> its text, "@+id/x" -> id; plain text stays as it is.</summary>
-        internal static string Text(string value)
-        {
-            if (value != null && value.StartsWith("@string/")) return GetStringByName(value.Substring(8)) ?? value;
-            return value;
-        }
     }
 
-    internal sealed class AttributeSet : Java.Lang.Object, Android.Util.IAttributeSet
-    {
-        internal readonly XElement Element;
-        internal AttributeSet(XElement e) { Element = e; }
-    }
+    internal sealed class AttributeSet : Java.Lang.Object, Android.Util.IAttributeSet { }
 
     internal static class Inflater
     {
         static readonly Dictionary<string, Type> known = new(StringComparer.Ordinal)
         {
-            ["View"] = typeof(View),
             ["android.support.v7.widget.RecyclerView"] = typeof(Android.Support.V7.Widget.RecyclerView),
             ["android.support.v7.widget.Toolbar"] = typeof(Android.Support.V7.Widget.Toolbar),
-            ["android.support.v7.widget.CardView"] = typeof(Android.Support.V7.Widget.CardView),
             ["android.support.v4.widget.SwipeRefreshLayout"] = typeof(Android.Support.V4.Widget.SwipeRefreshLayout),
-            ["android.support.v4.view.ViewPager"] = typeof(Android.Support.V4.View.ViewPager),
             ["android.support.design.widget.FloatingActionButton"] = typeof(Android.Support.Design.Widget.FloatingActionButton),
             ["com.google.android.gms.maps.MapView"] = typeof(Android.Gms.Maps.MapView),
             ["ffimageloading.views.ImageViewAsync"] = typeof(FFImageLoading.Views.ImageViewAsync),
@@ -120,8 +103,7 @@ namespace Android.Host
                 if (resolved.TryGetValue(tag, out var t)) return t;
                 if (!known.TryGetValue(tag, out t))
                 {
-                    var stubs = typeof(View).Assembly;
-                    t = stubs.GetType("Android.Widget." + tag) ?? stubs.GetType("Android.Views." + tag);
+                    t = typeof(View).Assembly.GetType("Android.Widget." + tag);
                     if (t == null)
                     {
                         var slash = tag.Replace('.', '/');
@@ -130,8 +112,7 @@ namespace Android.Host
                             Type[] types;
                             try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
                             t = types.FirstOrDefault(x => typeof(View).IsAssignableFrom(x) &&
-                                (x.FullName == tag || string.Equals(x.FullName, tag, StringComparison.OrdinalIgnoreCase) ||
-                                 x.GetCustomAttribute<Android.Runtime.RegisterAttribute>(false) is { } r && (r.Name == tag || r.Name == slash)));
+                                x.GetCustomAttribute<Android.Runtime.RegisterAttribute>(false) is { } r && (r.Name == tag || r.Name == slash));
                             if (t != null) break;
                         }
                     }
@@ -142,27 +123,14 @@ namespace Android.Host
             }
         }
 
-        static View Create(Type t, Context context, XElement e)
-        {
-            var withAttrs = t.GetConstructor(new[] { typeof(Context), typeof(Android.Util.IAttributeSet) });
-            if (withAttrs != null) return (View)withAttrs.Invoke(new object[] { context, new AttributeSet(e) });
-            return (View)Activator.CreateInstance(t, context);
-        }
+        static View Create(Type t, Context context) =>
+            (View)t.GetConstructor(new[] { typeof(Context), typeof(Android.Util.IAttributeSet) }).Invoke(new object[] { context, new AttributeSet() });
 
         static View Build(Context context, XElement e)
         {
-            var tag = e.Name.LocalName;
-            if (tag == "include")
-            {
-                var layout = (string)e.Attribute("layout");
-                var inc = Inflate(context, ResourceTable.Id("layout", layout.Substring(layout.IndexOf('/') + 1)));
-                var incId = (string)e.Attribute(ResourceTable.AndroidNs + "id");
-                if (incId != null) inc.Id = ResourceTable.Id("id", incId.Substring(incId.IndexOf('/') + 1));
-                return inc;
-            }
-            var type = tag == "merge" ? typeof(Android.Widget.FrameLayout) : Resolve(tag);
+            var type = Resolve(e.Name.LocalName);
             if (type == null) type = e.HasElements ? typeof(Android.Widget.FrameLayout) : typeof(View);
-            var view = Create(type, context, e);
+            var view = Create(type, context);
             Apply(view, e);
             if (view is ViewGroup group)
                 foreach (var child in e.Elements())
@@ -173,7 +141,7 @@ namespace Android.Host
         static void Apply(View view, XElement e)
         {
             var A = ResourceTable.AndroidNs;
-            string Attr(string name) => (string)e.Attribute(A + name) ?? e.Attributes().FirstOrDefault(a => a.Name.LocalName == name && a.Name.Namespace != A)?.Value;
+            string Attr(string name) => (string)e.Attribute(A + name);
             var id = Attr("id");
             if (id != null)
             {
@@ -181,32 +149,20 @@ namespace Android.Host
                 view.Id = ResourceTable.Id("id", name);
                 if (view.Id == 0) Console.Error.WriteLine("inflater: id " + name + " is not in Resource.Id");
             }
-            switch (Attr("visibility"))
-            {
-                case "gone": view.Visibility = ViewStates.Gone; break;
-                case "invisible": view.Visibility = ViewStates.Invisible; break;
-            }
+            if (Attr("visibility") == "gone") view.Visibility = ViewStates.Gone;
             if (Attr("enabled") == "false") view.Enabled = false;
             if (view is Android.Widget.TextView tv)
             {
                 var text = Attr("text");
-                if (text != null) tv.Text = ResourceTable.Text(text);
-                tv.Hint = ResourceTable.Text(Attr("hint"));
+                if (text != null) tv.Text = text;
+                tv.Hint = Attr("hint");
                 if (view is Android.Widget.EditText et && (Attr("inputType") ?? "").IndexOf("Password", StringComparison.OrdinalIgnoreCase) >= 0) et.Password = true;
-                if (view is Android.Widget.CompoundButton cb && Attr("checked") == "true") cb.Checked = true;
             }
             if (view is Android.Widget.ProgressBar pb)
             {
                 if (int.TryParse(Attr("max"), out var max)) pb.Max = max;
                 if (int.TryParse(Attr("progress"), out var p)) pb.Progress = p;
-                if (Attr("indeterminate") == "true") pb.Indeterminate = true;
             }
-            if (view is Android.Widget.ImageView iv)
-            {
-                var src = Attr("src");
-                if (src != null && src.StartsWith("@")) iv.ImageSource = src.Substring(1);
-            }
-            if (view is Android.Support.V7.Widget.Toolbar tb && Attr("title") != null) tb.Title = ResourceTable.Text(Attr("title"));
         }
     }
 }

@@ -16,7 +16,7 @@ using FFImageLoading.Work;
 
 namespace FFImageLoading.Work
 {
-    public enum ImageSource { Filepath, Url, ApplicationBundle, CompiledResource, Stream, Zip }
+    public enum ImageSource { Filepath, Url, ApplicationBundle, CompiledResource, Zip }
     public interface ITransformation { Bitmap Transform(Bitmap source); string Key { get; } }
 
     public class TaskParameter
@@ -30,27 +30,23 @@ namespace FFImageLoading.Work
         internal TaskParameter(ImageSource source, string path, TimeSpan? duration) { Source = source; Path = path; CacheDuration = duration; }
 
         public TaskParameter LoadingPlaceholder(string path, ImageSource source = ImageSource.Filepath) { Placeholder = path; return this; }
-        public TaskParameter ErrorPlaceholder(string path, ImageSource source = ImageSource.Filepath) => this;
         public TaskParameter Transform(ITransformation transformation) { Transformations.Add(transformation); return this; }
         public TaskParameter Error(Action<Exception> action) { OnError = action; return this; }
-        public TaskParameter DownSample(int width = 0, int height = 0) => this;
-        public void Into(ImageViewAsync view) => _ = IntoAsync(view);
         public Task IntoAsync(ImageViewAsync view) => ImageService.Instance.Load(this, view);
     }
 }
 
 namespace FFImageLoading.Cache
 {
-    public enum CacheType { Memory, Disk, All, None }
+    public enum CacheType { Memory, Disk, All }
 }
 
 namespace FFImageLoading.Views
 {
     public class ImageViewAsync : Android.Widget.ImageView
     {
-        public ImageViewAsync(Android.Content.Context context) : base(context) { }
         public ImageViewAsync(Android.Content.Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-        internal void Show(string source, Bitmap bitmap) { Bitmap = bitmap; ImageSource = source + (bitmap != null ? " " + bitmap.Width + "x" + bitmap.Height : ""); }
+        internal void Show(string source, Bitmap bitmap) => ImageSource = source + (bitmap != null ? " " + bitmap.Width + "x" + bitmap.Height : "");
     }
 }
 
@@ -107,9 +103,6 @@ namespace FFImageLoading
                 foreach (var f in Directory.GetFiles(DiskDir)) File.Delete(f);
             return Task.CompletedTask;
         }
-        public void InvalidateMemoryCache() => memory.Clear();
-
-        internal int MemoryCount => memory.Count;
 
         internal async Task Load(TaskParameter p, ImageViewAsync view)
         {

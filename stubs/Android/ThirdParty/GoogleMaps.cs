@@ -20,14 +20,12 @@ namespace Android.Gms.Maps
 
     public class CameraUpdate : Java.Lang.Object
     {
-        internal LatLng Target; internal float? Zoom;
+        internal LatLng Target;
     }
 
     public static class CameraUpdateFactory
     {
         public static CameraUpdate NewLatLng(LatLng latLng) => new CameraUpdate { Target = latLng };
-        public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate { Target = latLng, Zoom = zoom };
-        public static CameraUpdate ZoomTo(float zoom) => new CameraUpdate { Zoom = zoom };
     }
 
     public class UiSettings : Java.Lang.Object
@@ -35,7 +33,6 @@ namespace Android.Gms.Maps
         public bool CompassEnabled { get; set; } = true;
         public bool MyLocationButtonEnabled { get; set; } = true;
         public bool MapToolbarEnabled { get; set; } = true;
-        public bool ZoomControlsEnabled { get; set; }
     }
 
     public class GoogleMap : Java.Lang.Object
@@ -43,25 +40,17 @@ namespace Android.Gms.Maps
         internal readonly List<Marker> Markers = new List<Marker>();
         public UiSettings UiSettings { get; } = new UiSettings();
         public LatLng CameraTarget { get; private set; }
-        public float Zoom { get; private set; } = 2;
-        public bool MyLocationEnabled { get; set; }
+        /// <summary>Nothing raises it: the host has no map-click command.</summary>
         public event EventHandler<MapClickEventArgs> MapClick;
-        public event EventHandler<MarkerClickEventArgs> MarkerClick;
 
-        public void MoveCamera(CameraUpdate update) { if (update.Target != null) CameraTarget = update.Target; if (update.Zoom.HasValue) Zoom = update.Zoom.Value; }
-        public void AnimateCamera(CameraUpdate update) => MoveCamera(update);
+        public void MoveCamera(CameraUpdate update) { if (update.Target != null) CameraTarget = update.Target; }
         public Marker AddMarker(MarkerOptions options) { var m = new Marker(options); Markers.Add(m); return m; }
-        public void Clear() => Markers.Clear();
 
-        internal void Click(LatLng point) => MapClick?.Invoke(this, new MapClickEventArgs(point));
-        internal void ClickMarker(int index) => MarkerClick?.Invoke(this, new MarkerClickEventArgs(Markers[index]));
-
-        public class MapClickEventArgs : EventArgs { public MapClickEventArgs(LatLng p) { Point = p; } public LatLng Point { get; } }
-        public class MarkerClickEventArgs : EventArgs { public MarkerClickEventArgs(Marker m) { Marker = m; } public Marker Marker { get; } public bool Handled { get; set; } }
+        public class MapClickEventArgs : EventArgs { }
 
         internal string Describe()
         {
-            var s = "camera " + (CameraTarget == null ? "none" : CameraTarget.ToString()) + " zoom " + Zoom.ToString(CultureInfo.InvariantCulture);
+            var s = "camera " + (CameraTarget == null ? "none" : CameraTarget.ToString());
             s += ", markers: " + (Markers.Count == 0 ? "none" : string.Join("; ", Markers.Select(m => m.ToString())));
             s += ", compass " + (UiSettings.CompassEnabled ? "on" : "off") + ", my-location-button " + (UiSettings.MyLocationButtonEnabled ? "on" : "off") + ", toolbar " + (UiSettings.MapToolbarEnabled ? "on" : "off");
             return s;
@@ -71,20 +60,14 @@ namespace Android.Gms.Maps
     public class MapView : Android.Widget.FrameLayout
     {
         GoogleMap map;
-        public MapView(Context context) : base(context) { }
         public MapView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public void OnCreate(Bundle savedInstanceState) { map ??= new GoogleMap(); }
-        public void OnResume() { }
-        public void OnPause() { }
-        public void OnDestroy() { }
-        public void OnLowMemory() { }
         /// <summary>Hands the map to the callback on the main loop, as the real view does once the map is ready.</summary>
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
             map ??= new GoogleMap();
             MainLoop.Instance.Enqueue(() => callback.OnMapReady(map));
         }
-        internal GoogleMap Map => map;
         internal override string Describe() => map == null ? "map: not created" : "map: " + map.Describe();
     }
 }
@@ -101,19 +84,14 @@ namespace Android.Gms.Maps.Model
 
     public class MarkerOptions : Java.Lang.Object
     {
-        internal LatLng Position; internal string Title, Snippet;
+        internal LatLng Position;
         public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
-        public MarkerOptions SetTitle(string title) { Title = title; return this; }
-        public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
     }
 
     public class Marker : Java.Lang.Object
     {
-        internal Marker(MarkerOptions o) { Position = o.Position; Title = o.Title; Snippet = o.Snippet; }
-        public LatLng Position { get; set; }
-        public string Title { get; set; }
-        public string Snippet { get; set; }
-        public void Remove() { }
-        public override string ToString() => Position + (Title != null ? " \"" + Title + "\"" : "");
+        internal Marker(MarkerOptions o) { Position = o.Position; }
+        public LatLng Position { get; }
+        public override string ToString() => Position.ToString();
     }
 }
