@@ -3,7 +3,7 @@
 # organisation locations read from a data file. Python 3 standard library only.
 #   python3 hive_server.py --port 8085 --data hive_data.json --state DIR --token-lifetime SECONDS
 #   python3 hive_server.py --hash PASSWORD    (prints a password hash for the data file)
-import argparse, base64, binascii, copy, datetime, hashlib, hmac, json, os, secrets, shutil, sys, tempfile, threading, time
+import argparse, base64, binascii, datetime, hashlib, hmac, json, os, secrets, shutil, sys, tempfile, threading, time
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 DATE_KEYS = ("dueDate", "startedAt", "completedAt", "createdAt")  # ISO in the data file, microseconds since epoch on the wire
@@ -61,7 +61,6 @@ class Store:
         with open(self.db_path, encoding="utf-8") as f:
             self.db = json.load(f)
         self.db.setdefault("tokens", {})
-        self.db.setdefault("devices", {})
 
     def save(self):
         tmp = self.db_path + ".tmp"
@@ -162,11 +161,7 @@ class Handler(BaseHTTPRequestHandler):
             tokens = self.store.db["tokens"]
             for t in [t for t, e in tokens.items() if e["validUntil"] <= time.time()]:
                 del tokens[t]
-            tokens[token] = {"userID": user["id"], "validUntil": valid_until, "deviceID": body.get("deviceID")}
-            if body.get("deviceID"):
-                device = self.store.db["devices"].setdefault(body["deviceID"], {})
-                device.update({k: body[k] for k in ("deviceName", "platform", "platformVersion") if body.get(k)})
-                device["lastUserID"] = user["id"]
+            tokens[token] = {"userID": user["id"], "validUntil": valid_until}
             self.store.save()
         self.reply(200, {"responseCode": "SUCCESS", "userID": user["id"], "locationID": user["locationID"],
                          "token": token, "validUntil": int(valid_until * 1000000)}, user)

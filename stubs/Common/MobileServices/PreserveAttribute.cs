@@ -7,6 +7,5 @@ namespace Microsoft.WindowsAzure.MobileServices
     public sealed class PreserveAttribute : Attribute
     {
         public bool AllMembers { get; set; }
-        public bool Conditional { get; set; }
     }
 }

@@ -10,20 +10,16 @@ namespace PCLStorage
 {
     public enum ExistenceCheckResult { NotFound, FileExists, FolderExists }
 
-    public enum CreationCollisionOption { GenerateUniqueName, ReplaceExisting, FailIfExists, OpenIfExists }
+    public enum CreationCollisionOption { OpenIfExists }
 
     public interface IFile
     {
-        string Name { get; }
-        string Path { get; }
         Task<string> ReadAllTextAsync();
         Task WriteAllTextAsync(string contents);
     }
 
     public interface IFolder
     {
-        string Name { get; }
-        string Path { get; }
         Task<ExistenceCheckResult> CheckExistsAsync(string name, CancellationToken cancellationToken = default);
         Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option, CancellationToken cancellationToken = default);
         Task<IFile> GetFileAsync(string name, CancellationToken cancellationToken = default);
@@ -50,7 +46,6 @@ namespace PCLStorage
     {
         public LocalFolder(string path) { Path = path; }
 
-        public string Name => System.IO.Path.GetFileName(Path);
         public string Path { get; }
 
         public Task<ExistenceCheckResult> CheckExistsAsync(string name, CancellationToken cancellationToken = default)
@@ -64,23 +59,8 @@ namespace PCLStorage
         {
             Directory.CreateDirectory(Path);
             var p = System.IO.Path.Combine(Path, desiredName);
-            if (File.Exists(p))
-            {
-                switch (option)
-                {
-                    case CreationCollisionOption.FailIfExists:
-                        throw new IOException("File already exists: " + p);
-                    case CreationCollisionOption.OpenIfExists:
-                        return Task.FromResult<IFile>(new LocalFile(p));
-                    case CreationCollisionOption.GenerateUniqueName:
-                        var stem = System.IO.Path.GetFileNameWithoutExtension(desiredName);
-                        var ext = System.IO.Path.GetExtension(desiredName);
-                        for (int i = 2; File.Exists(p); i++)
-                            p = System.IO.Path.Combine(Path, stem + " (" + i + ")" + ext);
-                        break;
-                }
-            }
-            File.WriteAllText(p, "");
+            // The one option the data sources pass, OpenIfExists: an existing file is opened as it is.
+            if (!File.Exists(p)) File.WriteAllText(p, "");
             return Task.FromResult<IFile>(new LocalFile(p));
         }
 
@@ -97,7 +77,6 @@ namespace PCLStorage
     {
         public LocalFile(string path) { Path = path; }
 
-        public string Name => System.IO.Path.GetFileName(Path);
         public string Path { get; }
 
         public Task<string> ReadAllTextAsync() => Task.FromResult(File.ReadAllText(Path));

@@ -184,7 +184,6 @@ namespace Forms.Host
                     v.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
                     v.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
                     return null;
-                case Switch s: s.IsToggled = !s.IsToggled; return null;
                 case View view:
                     var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
                     if (taps.Count == 0) return "nothing happens on tapping it";
@@ -262,7 +261,6 @@ namespace Forms.Host
                 {
                     case Label l: line += $" text=\"{l.Text}\""; break;
                     case Button b: line += $" text=\"{b.Text}\""; break;
-                    case SearchBar s: line += $" text=\"{s.Text}\""; break;
                     case InputView i: line += $" text=\"{i.Text}\""; break;
                     case Image im: line += " source=" + Source(im.Source); break;
                     case Picker p: line += $" selected={p.SelectedIndex} \"{p.SelectedItem}\" items={p.Items.Count}"; break;
@@ -300,19 +298,8 @@ namespace Forms.Host
             switch (content)
             {
                 case TextCell tc: tc.BindingContext = item; return tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail);
-                case ViewCell vc:
-                    vc.BindingContext = item;
-                    return string.Join(" | ", Descendants(vc.View).OfType<Label>().Select(l => l.Text));
             }
             return item?.ToString();
-        }
-
-        static IEnumerable<Element> Descendants(Element e)
-        {
-            if (e == null) yield break;
-            yield return e;
-            foreach (var c in ((IElementController)e).LogicalChildren)
-                foreach (var d in Descendants(c)) yield return d;
         }
     }
 }

@@ -12,14 +12,13 @@ namespace Xamarin.Forms.Maps
         public void MoveToRegion(MapSpan mapSpan) => VisibleRegion = mapSpan;
     }
 
-    public enum PinType { Generic, Place, SavedPin, SearchResult }
+    public enum PinType { Place }
 
     public class Pin
     {
         public PinType Type { get; set; }
         public Position Position { get; set; }
         public string Label { get; set; }
-        public string Address { get; set; }
         public event EventHandler Clicked;
         /// <summary>What the map does when the user taps the pin's marker.</summary>
         public void SendTap() => Clicked?.Invoke(this, EventArgs.Empty);

@@ -3,16 +3,12 @@ namespace Com.Obvavel.V2.Network
 {
     public class DeviceInfo : Java.Lang.Object
     {
-        public DeviceInfo(string model, string firmwareVersion, string serialNumber)
+        public DeviceInfo(string model)
         {
             Model = model;
-            FirmwareVersion = firmwareVersion;
-            SerialNumber = serialNumber;
         }
 
         public string Model { get; }
-        public string FirmwareVersion { get; }
-        public string SerialNumber { get; }
     }
 
     public class ImageData : Java.Lang.Object

@@ -3,7 +3,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
@@ -16,11 +15,8 @@ namespace Com.Obvavel.V2.Network
         /// <summary>Bound like a Java enum: a reference type whose constants are the outcomes the camera reports.</summary>
         public sealed class ShootResult : Java.Lang.Object
         {
-            public static readonly ShootResult SUCCESS = new("SUCCESS"), FAIL_CAMERA_DISCONNECTED = new("FAIL_CAMERA_DISCONNECTED"),
-                FAIL_STORE_FULL = new("FAIL_STORE_FULL"), FAIL_DEVICE_BUSY = new("FAIL_DEVICE_BUSY");
-            public string Name { get; }
-            ShootResult(string name) { Name = name; }
-            public override string ToString() => Name;
+            public static readonly ShootResult SUCCESS = new(), FAIL_CAMERA_DISCONNECTED = new();
+            ShootResult() { }
         }
 
         static readonly HttpClient Client = new() { Timeout = TimeSpan.FromSeconds(15) };
@@ -33,8 +29,7 @@ namespace Com.Obvavel.V2.Network
 
         public DeviceInfo LoadDeviceInfo()
         {
-            var json = GetJson("/info");
-            return new DeviceInfo(Str(json, "model"), Str(json, "firmwareVersion"), Str(json, "serialNumber"));
+            return new DeviceInfo(Str(GetJson("/info"), "model"));
         }
 
         /// <summary>The body of the camera's multipart MJPEG response, open until the caller closes it.</summary>
@@ -58,8 +53,8 @@ namespace Com.Obvavel.V2.Network
         }
 
         /// <summary>
-        /// Starts a capture; on SUCCESS a background thread polls the command status, calling OnCheckStatus(true while in
-        /// progress), then OnObjectChanged(fileId) and OnCompleted, or OnError(message).
+        /// Starts a capture; on SUCCESS a background thread polls the command status until it is done, then calls
+        /// OnObjectChanged(fileId) and OnCompleted, or OnError(message).
         /// </summary>
         public ShootResult TakePicture(IHttpEventListener listener)
         {
@@ -67,12 +62,14 @@ namespace Com.Obvavel.V2.Network
             try
             {
                 var response = Post("/commands/takePicture", "{}");
-                if (response.StatusCode == HttpStatusCode.Conflict) return Fail(listener, ShootResult.FAIL_DEVICE_BUSY, "device busy");
-                if (response.StatusCode == HttpStatusCode.InsufficientStorage) return Fail(listener, ShootResult.FAIL_STORE_FULL, "storage full");
                 response.EnsureSuccessStatusCode();
                 commandId = Str(JsonDocument.Parse(response.Content.ReadAsStream()).RootElement, "id");
             }
-            catch (Exception e) { return Fail(listener, ShootResult.FAIL_CAMERA_DISCONNECTED, e.Message); }
+            catch (Exception e)
+            {
+                listener.OnError(e.Message);
+                return ShootResult.FAIL_CAMERA_DISCONNECTED;
+            }
 
             new Thread(() =>
             {
@@ -82,7 +79,6 @@ namespace Com.Obvavel.V2.Network
                     {
                         var status = GetJson("/commands/status?id=" + Uri.EscapeDataString(commandId));
                         string state = Str(status, "state");
-                        listener.OnCheckStatus(state == "inProgress");
                         if (state == "done")
                         {
                             listener.OnObjectChanged(Str(status, "fileId"));
@@ -98,28 +94,14 @@ namespace Com.Obvavel.V2.Network
             return ShootResult.SUCCESS;
         }
 
+        /// <summary>Downloads the photo; the app's listener takes no download progress, so none is reported.</summary>
         public ImageData GetImage(string fileId, IHttpDownloadListener listener)
         {
-            using var response = Client.Send(new HttpRequestMessage(HttpMethod.Get, _BaseUrl + "/files/" + Uri.EscapeDataString(fileId)),
-                HttpCompletionOption.ResponseHeadersRead);
+            using var response = Client.Send(new HttpRequestMessage(HttpMethod.Get, _BaseUrl + "/files/" + Uri.EscapeDataString(fileId)));
             response.EnsureSuccessStatusCode();
-            long total = response.Content.Headers.ContentLength ?? -1;
-            listener.OnTotalSize(total);
-            using var body = response.Content.ReadAsStream();
-            var data = new MemoryStream(total > 0 ? (int)total : 0);
-            var buffer = new byte[16384];
-            for (int n; (n = body.Read(buffer, 0, buffer.Length)) > 0;)
-            {
-                data.Write(buffer, 0, n);
-                listener.OnDataReceived(n);
-            }
+            var data = new MemoryStream();
+            response.Content.ReadAsStream().CopyTo(data);
             return new ImageData(data.ToArray(), Angle(response, "X-Roll"), Angle(response, "X-Pitch"), Angle(response, "X-Yaw"));
-        }
-
-        static ShootResult Fail(IHttpEventListener listener, ShootResult result, string message)
-        {
-            listener.OnError(message);
-            return result;
         }
 
         static Java.Lang.Double Angle(HttpResponseMessage response, string header) =>

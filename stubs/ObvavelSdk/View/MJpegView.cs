@@ -61,7 +61,6 @@ namespace Com.Obvavel.V2.View
 
         public Bitmap LatestFrame { get; private set; }
         public int FrameCount { get; private set; }
-        public bool IsPlaying => _Playing;
 
         public void SetSource(MJpegInputStream source)
         {
