@@ -91,6 +91,9 @@ class Store:
 
 
 class Handler(BaseHTTPRequestHandler):
+    # Every reply carries its length, so the connection stays open for the client's next request (the app
+    # posts on the connection of its connection test); with HTTP/1.0 it closed under a reused connection.
+    protocol_version = "HTTP/1.1"
     store = None
 
     def log_message(self, fmt, *args):
