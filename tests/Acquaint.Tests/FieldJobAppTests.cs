@@ -140,8 +140,7 @@ namespace Acquaint.Tests
             Assert.True(File.Exists(thumb + ".jpg") && File.Exists(thumb + "_thumb.jpg"));
             DeviceHost.Execute("tap fab_delete 0");
             DeviceHost.Execute("dialog Delete");
-            var screen = "";
-            Wait.Until(() => !(screen = DeviceHost.Execute("wait 0.2")).Contains("title_image"), () => screen);
+            var screen = Wait.ForScreen(DeviceHost.Execute, s => !s.Contains("title_image"), "no photo row");
             Assert.DoesNotContain("Kitchen", screen);
         }
 
@@ -175,7 +174,11 @@ namespace Acquaint.Tests
             OpenFirstTask();
             CompleteJob();
             Restart(); // the job data
-            Wait.Until(() => Queue().Contains("COMPLETE_UPLOAD") && !Queue().Contains("UPLOAD_JOB_DATA"), Queue);
+            Wait.Until(() =>
+            {
+                var queue = Queue();
+                return queue.Contains("COMPLETE_UPLOAD") && !queue.Contains("UPLOAD_JOB_DATA");
+            }, Queue);
             Restart(); // the image and the completion
             Wait.Until(() => Queue() == "[]", Queue);
             Assert.True(File.Exists(Path.Combine(hive.StateDir, "received", "job-103.json")));

@@ -49,11 +49,17 @@ namespace Acquaint.Tests
         /// <summary>A host's screen once it shows every expected text; the host's main loop runs meanwhile.</summary>
         public static string ForScreen(Func<string, string> execute, params string[] expected)
         {
+            return ForScreen(execute, screen => expected.All(screen.Contains), string.Join(", ", expected));
+        }
+
+        /// <summary>A host's screen once shown() holds for it; the host's main loop runs meanwhile.</summary>
+        public static string ForScreen(Func<string, string> execute, Func<string, bool> shown, string what)
+        {
             var watch = Stopwatch.StartNew();
             var screen = execute("screen");
-            while (!expected.All(screen.Contains))
+            while (!shown(screen))
             {
-                if (watch.Elapsed > Limit) Xunit.Assert.Fail("not shown within " + Limit.TotalSeconds + " s: " + string.Join(", ", expected) + "\n" + screen);
+                if (watch.Elapsed > Limit) Xunit.Assert.Fail("not shown within " + Limit.TotalSeconds + " s: " + what + "\n" + screen);
                 screen = execute("wait 0.2");
             }
             return screen;

@@ -58,8 +58,9 @@ namespace Acquaint.Util
                 {
                     values[key] = value;
                 }
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath()));
-                File.WriteAllText(FilePath(), JsonConvert.SerializeObject(values, Formatting.Indented));
+                var path = FilePath();
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path, JsonConvert.SerializeObject(values, Formatting.Indented));
             }
         }
 
