@@ -50,6 +50,7 @@ namespace Acquaint.Data
             await EnsureInitialized().ConfigureAwait(false);
             // The duplicate check and the insert share the lock so two adds with the same tmpID
             // cannot both pass the check.
+            string json;
             lock (jobDSLock)
             {
                 foreach (var job in _Jobs)
@@ -63,10 +64,11 @@ namespace Acquaint.Data
                 }
                 _Jobs.Add(item);
                 _JobTmpIDs.Add(item.tmpID);
+                json = JsonConvert.SerializeObject(_Jobs);
             }
-            // The write happens outside the lock, because awaiting inside a lock block is not
-            // allowed.
-            await WriteFile(_RootFolder, "jobs.json", JsonConvert.SerializeObject(_Jobs)).ConfigureAwait(false);
+            // The list is serialized inside the lock; the write happens outside it, because
+            // awaiting inside a lock block is not allowed.
+            await WriteFile(_RootFolder, "jobs.json", json).ConfigureAwait(false);
             return true;
         }
 
@@ -74,13 +76,18 @@ namespace Acquaint.Data
         {
             await EnsureInitialized().ConfigureAwait(false);
             // Returns false for an unknown tmpID instead of adding the job.
-            var myIndex = _Jobs.FindIndex(a => a.tmpID == item.tmpID);
-            if (myIndex < 0)
+            string json;
+            lock (jobDSLock)
             {
-                return false;
+                var myIndex = _Jobs.FindIndex(a => a.tmpID == item.tmpID);
+                if (myIndex < 0)
+                {
+                    return false;
+                }
+                _Jobs[myIndex] = item;
+                json = JsonConvert.SerializeObject(_Jobs);
             }
-            _Jobs[myIndex] = item;
-            await WriteFile(_RootFolder, "jobs.json", JsonConvert.SerializeObject(_Jobs)).ConfigureAwait(false);
+            await WriteFile(_RootFolder, "jobs.json", json).ConfigureAwait(false);
             return true;
         }
 
@@ -88,9 +95,14 @@ namespace Acquaint.Data
         {
             await EnsureInitialized().ConfigureAwait(false);
             // Removes every job with this tmpID and reports success even when none matched.
-            _Jobs.RemoveAll(c => c.tmpID.Equals(item.tmpID));
-            _JobTmpIDs.Remove(item.tmpID);
-            await WriteFile(_RootFolder, "jobs.json", JsonConvert.SerializeObject(_Jobs)).ConfigureAwait(false);
+            string json;
+            lock (jobDSLock)
+            {
+                _Jobs.RemoveAll(c => c.tmpID.Equals(item.tmpID));
+                _JobTmpIDs.Remove(item.tmpID);
+                json = JsonConvert.SerializeObject(_Jobs);
+            }
+            await WriteFile(_RootFolder, "jobs.json", json).ConfigureAwait(false);
             return true;
         }
 

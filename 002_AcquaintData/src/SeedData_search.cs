@@ -71,7 +71,7 @@ namespace Acquaint.Data
             });
             projects.Add(new service()
             {
-                service_id = 4,
+                service_id = 5,
                 service_name = "bloodgive",
                 service_name_ar = "متبرعون الدم"
             });
@@ -578,11 +578,11 @@ namespace Acquaint.Data
 "7,الرديسية,Alrdesah, أسوان,Aswan,مدينه",
 "8,السباعية,Seven, أسوان,Aswan,مدينه",
 "9,دراو,Drau, أسوان,Aswan,مدينه",
-"10,صحارى,Sahara, صحارى,Sahara,مدينه",
-"11,كلابشة,Kalabsha, صحارى,Sahara,مدينه",
-"12,كوم امبو,Kom Ombo, صحارى,Sahara,مدينه",
-"13,مدينة أسوان,Aswan City, صحارى,Sahara,مدينه",
-"14,نصر النوبة,Nasr Nuba, صحارى,Sahara,مدينه",
+"10,صحارى,Sahara, أسوان,Aswan,مدينه",
+"11,كلابشة,Kalabsha, أسوان,Aswan,مدينه",
+"12,كوم امبو,Kom Ombo, أسوان,Aswan,مدينه",
+"13,مدينة أسوان,Aswan City, أسوان,Aswan,مدينه",
+"14,نصر النوبة,Nasr Nuba, أسوان,Aswan,مدينه",
 "16,كل أسيوط,Each Assiut, أسيوط,Asyut,مدينه",
 "17,أبنوب,Abnoub, أسيوط,Asyut,مدينه",
 "18,أبو تيج,Abu Tig, أسيوط,Asyut,مدينه",
@@ -650,14 +650,14 @@ namespace Acquaint.Data
 "82,فيكتوريا,Victoria, الإسكندرية,Alexandria,مدينه",
 "83,كامب شيزار,Camp Caesar, الإسكندرية,Alexandria,مدينه",
 "84,كرموز,Karmouz, الإسكندرية,Alexandria,مدينه",
-"85,كفر عبدو,Kafr Abdo, كفر عبدو,Kafr Abdo,مدينه",
-"86,كليوباترا,Cleopatra, كفر عبدو,Kafr Abdo,مدينه",
-"87,كوم الدكة,Com Deka, كفر عبدو,Kafr Abdo,مدينه",
-"88,لوران,Laurent, كفر عبدو,Kafr Abdo,مدينه",
-"89,محرّم بيك,Muharram Beck, كفر عبدو,Kafr Abdo,مدينه",
-"90,محطة الرمل,sand station, كفر عبدو,Kafr Abdo,مدينه",
-"91,ميامي,Miami, كفر عبدو,Kafr Abdo,مدينه",
-"92,مينا البصل,Mina onions, كفر عبدو,Kafr Abdo,مدينه",
+"85,كفر عبدو,Kafr Abdo, الإسكندرية,Alexandria,مدينه",
+"86,كليوباترا,Cleopatra, الإسكندرية,Alexandria,مدينه",
+"87,كوم الدكة,Com Deka, الإسكندرية,Alexandria,مدينه",
+"88,لوران,Laurent, الإسكندرية,Alexandria,مدينه",
+"89,محرّم بيك,Muharram Beck, الإسكندرية,Alexandria,مدينه",
+"90,محطة الرمل,sand station, الإسكندرية,Alexandria,مدينه",
+"91,ميامي,Miami, الإسكندرية,Alexandria,مدينه",
+"92,مينا البصل,Mina onions, الإسكندرية,Alexandria,مدينه",
 "94,كل الإسماعيلية,Every Ismailia, الإسماعيلية,Ismailia,مدينه",
 "95,أبوصوير,Obossoar, الإسماعيلية,Ismailia,مدينه",
 "96,التل الكبير,Big Hill, الإسماعيلية,Ismailia,مدينه",
@@ -984,7 +984,7 @@ namespace Acquaint.Data
             // The id must be a decimal integer, or int.Parse throws FormatException and no cities
             // are returned. Fields 3 to 5 are trimmed to remove the space that follows each comma.
             // Fields 1 and 2 are not trimmed, so they keep any stray spaces. An empty type after
-            // trimming becomes null, not "". Fields 1 and 2 are mapped to City_Name and
+            // trimming becomes null, not "". Fields 2 and 1 are mapped to City_Name and
             // City_Name_Ar by position, so changing the column order in the rows changes which
             // property gets which name.
             var peopleEN = peopleArray
@@ -992,8 +992,8 @@ namespace Acquaint.Data
                 .Select(p => new city
                 {
                     City_Id = int.Parse(p[0]),
-                    City_Name = p[1],
-                    City_Name_Ar = p[2],
+                    City_Name = p[2],
+                    City_Name_Ar = p[1],
                     State_Ar = p[3].Trim(),
                     State_En = p[4].Trim(),
                     City_Type = p[5].Trim().Length == 0 ? null : p[5].Trim(),

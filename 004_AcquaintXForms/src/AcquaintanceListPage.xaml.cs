@@ -145,8 +145,8 @@ namespace Acquaint.XForms
         /// <summary>
         /// Builds the query one parameter at a time from the criteria. Starting with "1=1" lets
         /// every later parameter be appended with a leading &amp; and no special case for the first
-        /// one. Values are appended without URL encoding. Example: name null, service "hospital",
-        /// position mode on at 30.1,31.2, state null, page 0 gives
+        /// one. The name is URL-encoded; other values are appended as they are. Example: name null,
+        /// service "hospital", position mode on at 30.1,31.2, state null, page 0 gives
         /// 1=1&amp;type=hospital&amp;loc=30.1,31.2.
         /// </summary>
         async Task search_API(search_criteria mysearch)
@@ -155,14 +155,14 @@ namespace Acquaint.XForms
 
             if (mysearch.search_name != null)
             {
-                search_str += "&name=" + mysearch.search_name;
+                search_str += "&name=" + Uri.EscapeDataString(mysearch.search_name);
             }
 
             // City is sent only for non-position searches. search_city is dereferenced without a
             // null check, so sc must always hold a city object.
-            if (mysearch.search_city.City_Name != null && mysearch.is_search_postion == false)
+            if (mysearch.search_city.City_Name_Ar != null && mysearch.is_search_postion == false)
             {
-                search_str += "&city=" + mysearch.search_city.City_Name;
+                search_str += "&city=" + mysearch.search_city.City_Name_Ar;
             }
 
             if (mysearch.search_state != null)
@@ -204,7 +204,8 @@ namespace Acquaint.XForms
             // Send the request to the server and wait for the response:
             jsonDoc = await FetchJsonData(myurl);
             // Null means FetchJsonData failed to fetch or parse. A deserialization error shows its
-            // message and leaves myhospitals as it was.
+            // message; either failure leaves myhospitals null.
+            myhospitals = null;
             if ((jsonDoc != null))
             {
                 try
@@ -290,7 +291,7 @@ namespace Acquaint.XForms
                 position = new Position(Convert.ToDouble(myhospital.geometry_location_lat), Convert.ToDouble(myhospital.geometry_location_lng));
                 if (position.Latitude == 0 && position.Longitude == 0)
                 {
-                    return;
+                    continue;
                 }
                 if (Xamarin.Forms.Device.OS != TargetPlatform.Windows && Xamarin.Forms.Device.OS != TargetPlatform.WinPhone)
                 {
@@ -326,6 +327,10 @@ namespace Acquaint.XForms
                 count++;
                 sumLat = sumLat + position.Latitude;
                 sumLong = sumLong + position.Longitude;
+            }
+            if (count == 0)
+            {
+                return;
             }
             position = new Position(sumLat / count, sumLong / count);
 
@@ -611,12 +616,20 @@ namespace Acquaint.XForms
                     break;
                 }
             }
+            else if (myhospitals != null && myhospitals.Count() > 0)
+            {
+                // The user switched to the map while the request was running: the results go there.
+                is_result = true;
+                OLAListview.ItemsSource = myhospitals;
+                listmapview = true;
+            }
             else
             {
-                // A non-null result here is empty, so the no-result image is shown; null shows the
-                // connection image instead.
+                // A non-null result here is empty, so the no-result image is shown and the map
+                // button removed; null shows the connection image instead.
                 if (myhospitals != null)
                 {
+                    is_result = false;
                     AcquaintanceMap.IsVisible = false;
                     OLAListview.IsVisible = false;
                     img_no_result.Source = "No_Result.png";

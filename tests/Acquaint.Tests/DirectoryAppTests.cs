@@ -1,5 +1,7 @@
 // The directory app from its App class, on the Forms platform stand-in, against the directory service stand-in.
 using System;
+using System.Net.Http;
+using System.Text;
 using Acquaint.Util;
 using Forms.Host;
 using Xunit;
@@ -54,25 +56,46 @@ namespace Acquaint.Tests
         }
 
         [Fact]
-        public void NameSearchListsMatchesAndShowsNoResultForNone()
+        public void NameSearchListsMatchesOnTheMapAndShowsNoResultForNone()
+        {
+            var entry = new StringContent("{\"name\":\"مستشفى دار الشفاء\",\"type\":\"hospital\"}", Encoding.UTF8, "application/json"); // no coordinates
+            new HttpClient().PostAsync("http://localhost:" + directory.Port + "/wp-json/wp/v2/entity/", entry).Result.EnsureSuccessStatusCode();
+            app.Execute("tap searchbar_txt");
+            app.Execute("type name_txt دار");
+            app.Execute("tap search_btn");
+            var found = Shows("مستشفى دار الفؤاد", "مستشفى دار الشفاء");
+            Assert.DoesNotContain("مستشفى القصر العيني", found);
+            Assert.Contains("region: 30.0626,31.33", app.Execute("tap MapToolbarItem")); // centred on the one result with coordinates
+            app.Execute("tap searchbar_txt");
+            app.Execute("type name_txt zzzz");
+            app.Execute("tap search_btn");
+            var none = Shows("img_no_result Image visible source=No_Result.png");
+            Assert.DoesNotContain("MapToolbarItem", none); // no switching to an empty map
+        }
+
+        [Fact]
+        public void StateAndCitySearchShowsTheArabicCityAndFindsItsEntries()
+        {
+            app.Execute("tap searchbar_txt");
+            Assert.Contains("city_picker Picker visible selected=-1 \"\" items=55", app.Execute("row state_picker 8")); // الإسكندرية, with its districts
+            app.Execute("row city_picker 36");
+            app.Execute("type name_txt رشدي");
+            app.Execute("tap search_btn");
+            var found = Shows("صيدلية رشدي");
+            Assert.Contains("searchbar_txt SearchBar visible text=\"رشدي; سموحة; الإسكندرية; \"", found);
+        }
+
+        [Fact]
+        public void StoppedServiceShowsTheConnectionImageNotTheEarlierResults()
         {
             app.Execute("tap searchbar_txt");
             app.Execute("type name_txt دار");
             app.Execute("tap search_btn");
-            var found = Shows("مستشفى دار الفؤاد");
-            Assert.Contains("مستشفى دار الفؤاد", found);
-            Assert.DoesNotContain("مستشفى القصر العيني", found);
-            app.Execute("tap searchbar_txt");
-            app.Execute("type name_txt zzzz");
-            app.Execute("tap search_btn");
-            Assert.Contains("img_no_result Image visible source=No_Result.png", Shows("img_no_result Image visible source=No_Result.png"));
-        }
-
-        [Fact]
-        public void StoppedServiceShowsTheConnectionImage()
-        {
+            Shows("مستشفى دار الفؤاد");
             directory.Dispose();
-            app.Execute("tap hospital");
+            app.Execute("tap searchbar_txt");
+            app.Execute("type name_txt دار");
+            app.Execute("tap search_btn");
             Assert.Contains("alert:", Shows("alert:"));
             app.Execute("alert OK");
             Assert.Contains("img_no_result Image visible source=internet_connection.png", Shows("img_no_result Image visible source=internet_connection.png"));

@@ -134,7 +134,7 @@ namespace Acquaint.XForms
             {
                 var st = state_picker.SelectedIndex < 0 ? null : states[state_picker.SelectedIndex];
                 cities = all_cities.Where(c => st != null && c.State_Ar == st.State_Ar).ToList();
-                city_picker.ItemsSource = cities.Select(c => c.City_Name).ToList();
+                city_picker.ItemsSource = cities.Select(c => c.City_Name_Ar).ToList();
             };
             search_btn.Clicked += Search_Clicked;
             Content = new StackLayout { Children = { name_txt, state_picker, city_picker, service_picker, search_btn } };
