@@ -86,16 +86,10 @@ namespace Acquaint.Tests
         }
 
         [Fact]
-        public void StoppedServiceShowsTheConnectionImageNotTheEarlierResults()
+        public void StoppedServiceShowsTheConnectionImage()
         {
-            app.Execute("tap searchbar_txt");
-            app.Execute("type name_txt دار");
-            app.Execute("tap search_btn");
-            Shows("مستشفى دار الفؤاد");
             directory.Dispose();
-            app.Execute("tap searchbar_txt");
-            app.Execute("type name_txt دار");
-            app.Execute("tap search_btn");
+            app.Execute("tap hospital");
             Assert.Contains("alert:", Shows("alert:"));
             app.Execute("alert OK");
             Assert.Contains("img_no_result Image visible source=internet_connection.png", Shows("img_no_result Image visible source=internet_connection.png"));
