@@ -138,6 +138,13 @@ namespace Acquaint.Tests
             Assert.Contains("title_image TextView \"Kitchen\"", list);
             var thumb = System.Text.RegularExpressions.Regex.Match(list, @"file:(\S+)_thumb\.jpg 400x200").Groups[1].Value;
             Assert.True(File.Exists(thumb + ".jpg") && File.Exists(thumb + "_thumb.jpg"));
+            DeviceHost.Execute("tap fab_edit 0");
+            Shows("activity: Edit360PhotoActivity");
+            DeviceHost.Execute("back"); // the list resumes and binds its row again
+            Shows("title_image TextView \"Kitchen\"");
+            DeviceHost.Execute("tap fab_edit 0");
+            Shows("activity: Edit360PhotoActivity");
+            Assert.Contains("activity: PropertyImageListActivity", DeviceHost.Execute("back")); // one tap opened one editor
             DeviceHost.Execute("tap fab_delete 0");
             DeviceHost.Execute("dialog Delete");
             var screen = Wait.ForScreen(DeviceHost.Execute, s => !s.Contains("title_image"), "no photo row");

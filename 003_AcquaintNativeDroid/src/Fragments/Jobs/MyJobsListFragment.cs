@@ -174,9 +174,9 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
 
             // Reload and re-enable run on the UI thread because they change views; the button
             // becomes usable again only after the reload.
-            this.Activity.RunOnUiThread(() =>
+            this.Activity.RunOnUiThread(async () =>
             {
-                this.LoadMyJobs().Wait();
+                await this.LoadMyJobs();
 
                 this._RefreshJobsBtn.Enabled = true;
             });
@@ -188,15 +188,17 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
             // button, not only pull gestures.
             this._SwipeRefreshLayout.Refreshing = true;
 
-            // If loading throws, the exception is caught and dropped, updateLayouts is skipped so
-            // the panels stay as they were, and finally still stops the spinner.
+            // If loading throws, the error is shown in a toast, updateLayouts is skipped so the
+            // panels stay as they were, and finally still stops the spinner.
             try
             {
                 await this._Adapter.LoadPropertyJobs();
                 this.updateLayouts();
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                Toast.MakeText(this.Activity, "Could not load jobs: " + ex.Message, ToastLength.Short).Show();
+            }
             finally
             {
                 this._SwipeRefreshLayout.Refreshing = false;

@@ -136,9 +136,9 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
             {
                 // The load, the button re-enable and the layout update all run on the UI thread,
                 // because they touch views.
-                this.Activity.RunOnUiThread(() =>
+                this.Activity.RunOnUiThread(async () =>
                 {
-                    this._Adapter.LoadProcessingJobs().Wait();
+                    await this._Adapter.LoadProcessingJobs();
 
                     this._RefreshProcessingJobsBtn.Enabled = true;
                     this.syncingJobs = false;

@@ -153,13 +153,14 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
         {
             try
             {
-                // Any exception from the service is swallowed, and the visibility set before the
-                // load stays in place.
+                // Any exception from the service is shown in a toast, and the visibility set before
+                // the load stays in place.
                 await _Adapter.LoadPropertyImages(jobTmpId, jobTaskTmpId);
                 updateLayouts();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Toast.MakeText(this, "Could not load the photos: " + ex.Message, ToastLength.Short).Show();
             }
         }
 
@@ -192,8 +193,7 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
         {
             PropertyImageListActivity _Activity;
             /// <summary>
-            /// Holds the holder most recently returned by OnCreateViewHolder; the delete click and
-            /// dialog buttons read and change this holder's DeleteButton.
+            /// Holds the holder most recently returned by OnCreateViewHolder.
             /// </summary>
             PropertyImageViewHolder _ViewHolder;
 
@@ -286,17 +286,19 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
                 viewHolder.PropertyImageRow.Tag = position;
 
                 // The handler captures the position from this binding; Delete uses that index into
-                // the list as it stands when confirmed.
-                viewHolder.DeleteButton.Click += (sender, e) =>
+                // the list as it stands when confirmed. The previous binding's handlers are removed
+                // first, so a rebound row fires only its current ones.
+                viewHolder.DeleteButton.Click -= viewHolder.DeleteClick;
+                viewHolder.DeleteClick = (sender, e) =>
                 {
                     lock (deletePhotoBtnLock)
                     {
-                        if (!_ViewHolder.DeleteButton.Enabled)
+                        if (!viewHolder.DeleteButton.Enabled)
                         {
                             return;
                         }
 
-                        _ViewHolder.DeleteButton.Enabled = false;
+                        viewHolder.DeleteButton.Enabled = false;
                     }
 
                     // Skips building the dialog once the activity is destroyed.
@@ -312,13 +314,20 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
                         {
                             // Uses the job id and task tmpID stored by the last
                             // LoadPropertyImages.
-                            await Delete(_JobTmpId, _JobTask.tmpID, position);
-                            _ViewHolder.DeleteButton.Enabled = true;
+                            try
+                            {
+                                await Delete(_JobTmpId, _JobTask.tmpID, position);
+                            }
+                            catch (Exception ex)
+                            {
+                                Toast.MakeText(_Activity, "Could not delete the photo: " + ex.Message, ToastLength.Short).Show();
+                            }
+                            viewHolder.DeleteButton.Enabled = true;
                         });
 
                         alert.SetNegativeButton("Cancel", (senderAlert, args) =>
                         {
-                            _ViewHolder.DeleteButton.Enabled = true;
+                            viewHolder.DeleteButton.Enabled = true;
                         });
 
                         // Shows the dialog through the activity's UI thread.
@@ -328,8 +337,10 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
                         });
                     }
                 };
+                viewHolder.DeleteButton.Click += viewHolder.DeleteClick;
 
-                viewHolder.EditButton.Click += (sender, e) =>
+                viewHolder.EditButton.Click -= viewHolder.EditClick;
+                viewHolder.EditClick = (sender, e) =>
                 {
                     if (!_Activity.IsDestroyed)
                     {
@@ -342,6 +353,7 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
                         _Activity.StartActivity(intent);
                     }
                 };
+                viewHolder.EditButton.Click += viewHolder.EditClick;
 
                 // Loads the stored thumbnail file when a path is present; otherwise it loads the
                 // compiled "pendingimage" resource. Both show "loadingimage.gif" from the Zip
@@ -379,6 +391,8 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
                 public FFImageLoading.Views.ImageViewAsync PhotographView { get; }
                 public FloatingActionButton DeleteButton { get; }
                 public FloatingActionButton EditButton { get; }
+                public EventHandler DeleteClick { get; set; }
+                public EventHandler EditClick { get; set; }
 
                 public PropertyImageViewHolder(View itemView) : base(itemView)
                 {
