@@ -56,6 +56,7 @@ namespace Acquaint.Native.Droid.Services
 
         Java.Lang.Thread processingThread;
         IBinder binder;
+        volatile bool destroyed;
 
         public override StartCommandResult OnStartCommand( Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId )
         {
@@ -67,20 +68,25 @@ namespace Acquaint.Native.Droid.Services
 
             processingThread = new Java.Lang.Thread( () =>
             {
-                while( true ) {
+                while( !destroyed ) {
                     System.Console.WriteLine( "starting sync" );
                     var networkInfo = ( ( ConnectivityManager ) GetSystemService( ConnectivityService ) ).ActiveNetworkInfo;
                     if( networkInfo != null && networkInfo.IsConnected ) {
-                        // Result blocks this worker thread until the data source returns, and the
-                        // items are then copied into a list.
-                        List<JobNetworkGroup> itemsToUpload = new List<JobNetworkGroup>( GetJobNetworkGroupDataSource().GetItems().Result );
-                        System.Console.WriteLine( "found " + itemsToUpload.Count );
-                        if( itemsToUpload.Count != 0 ) {
-                            foreach( var item in itemsToUpload ) {
-                                // Wait makes uploads run strictly one after another: the next
-                                // group starts only when this one completes.
-                                GetJobService().ProcessJobNetworkGroup( item ).Wait();
+                        try {
+                            // Result blocks this worker thread until the data source returns, and the
+                            // items are then copied into a list.
+                            List<JobNetworkGroup> itemsToUpload = new List<JobNetworkGroup>( GetJobNetworkGroupDataSource().GetItems().Result );
+                            System.Console.WriteLine( "found " + itemsToUpload.Count );
+                            if( itemsToUpload.Count != 0 ) {
+                                foreach( var item in itemsToUpload ) {
+                                    // Wait makes uploads run strictly one after another: the next
+                                    // group starts only when this one completes.
+                                    GetJobService().ProcessJobNetworkGroup( item ).Wait();
+                                }
                             }
+                        } catch( Exception ) {
+                            // A failed load or upload ends only this pass; the queue is tried again
+                            // on the next one.
                         }
                     }
 
@@ -106,6 +112,8 @@ namespace Acquaint.Native.Droid.Services
             System.Console.WriteLine( "DESTROYING" );
             base.OnDestroy();
             if( processingThread != null && processingThread.IsAlive ) {
+                // Dispose only frees the Java peer; the flag ends the loop after its current pass.
+                destroyed = true;
                 processingThread.Dispose();
             }
         }

@@ -114,8 +114,8 @@ namespace Acquaint.Native.Droid.WebServices
             {
                 return bm;
             }
-            var ratio = bm.Width / bm.Height;
-            var newWidth = (height * ratio);
+            var ratio = (double)bm.Width / bm.Height;
+            var newWidth = (int)(height * ratio);
             var scaled = await ThumbnailUtils.ExtractThumbnailAsync(bm, newWidth, height);
             return scaled;
         }

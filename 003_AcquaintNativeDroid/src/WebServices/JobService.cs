@@ -137,12 +137,12 @@ namespace Acquaint.Native.Droid.WebServices
                             currentImage = task.images[i];
                             newImage.name = currentImage.name;
                             task.images[i] = newImage;
-                        }//NB:: bit of a hack to re-link any spots to the new image
+                        }//NB:: bit of a hack to re-link the old image's spots to the new image
                         else if (task.images[i].hotspots != null && task.images[i].hotspots.Count > 0)
                         {
                             for (var x = task.images[i].hotspots.Count-1; x >= 0; x--)
                             {
-                                if (!string.IsNullOrEmpty(task.images[i].hotspots[x].linkedPhotoTmpID))
+                                if (currentTmpImageID.Equals(task.images[i].hotspots[x].linkedPhotoTmpID))
                                 {
                                     task.images[i].hotspots[x].linkedPhotoTmpID = newImage.tmpID;
                                 }
@@ -150,7 +150,7 @@ namespace Acquaint.Native.Droid.WebServices
                         }
                     }
                     // Files are deleted only when an image with the given tmpID was found; an
-                    // unknown currentTmpImageID still repoints links and the job is still saved.
+                    // unknown currentTmpImageID still repoints links to it and the job is still saved.
                     if (currentImage != null)
                     {
                         await GetImageService().DeleteImage(currentImage);
@@ -496,7 +496,7 @@ namespace Acquaint.Native.Droid.WebServices
                 // job is done
                 //remove photos
                 foreach (JobTask jobTask in job.tasks) {
-                    foreach (JobImage jobImage in jobTask.images) {
+                    foreach (JobImage jobImage in jobTask.images ?? new List<JobImage>()) {
                         await GetImageService().DeleteImage(jobImage);
                     }
                 }
@@ -576,7 +576,7 @@ namespace Acquaint.Native.Droid.WebServices
                 //find the photo and task
                 foreach (JobTask task in job.tasks)
                 {
-                    foreach (JobImage jobImage in task.images)
+                    foreach (JobImage jobImage in task.images ?? new List<JobImage>())
                     {
                         if (jobImage.tmpID.Equals(resourcetmpid))
                         {
