@@ -129,6 +129,12 @@ namespace Acquaint.Native.Droid.Fragments.JobDetail
             public ImageView MessageActionImageView { get; }
             public ImageView PhoneActionImageView { get; }
             public ImageView EmailActionImageView { get; }
+            /// <summary>
+            /// Kept so that the next bind of a recycled row can unsubscribe the old handlers.
+            /// </summary>
+            public EventHandler MessageClickHandler { get; set; }
+            public EventHandler PhoneClickHandler { get; set; }
+            public EventHandler EmailClickHandler { get; set; }
 
             public JobContactViewHolder(View itemView) : base(itemView)
             {
@@ -195,28 +201,37 @@ namespace Acquaint.Native.Droid.Fragments.JobDetail
 
                 // Each handler captures this binding's jobContact and reads its fields when
                 // tapped, not when bound.
-                jobContactViewHolder.MessageActionImageView.Click += (sender, e) =>
+                if (jobContactViewHolder.MessageClickHandler != null)
+                    jobContactViewHolder.MessageActionImageView.Click -= jobContactViewHolder.MessageClickHandler;
+                jobContactViewHolder.MessageClickHandler = (sender, e) =>
                 {
                     var messenger = MessagingPlugin.SmsMessenger;
                     // The number goes through SanitizePhoneNumber with an empty message body; if
                     // the device cannot send SMS the tap does nothing.
                     if (messenger.CanSendSms) messenger.SendSms(jobContact.contactNumber.SanitizePhoneNumber(), "");
                 };
+                jobContactViewHolder.MessageActionImageView.Click += jobContactViewHolder.MessageClickHandler;
 
-                jobContactViewHolder.PhoneActionImageView.Click += (sender, e) =>
+                if (jobContactViewHolder.PhoneClickHandler != null)
+                    jobContactViewHolder.PhoneActionImageView.Click -= jobContactViewHolder.PhoneClickHandler;
+                jobContactViewHolder.PhoneClickHandler = (sender, e) =>
                 {
                     var dialer = MessagingPlugin.PhoneDialer;
                     // If the device cannot place calls, the tap does nothing.
                     if (dialer.CanMakePhoneCall) dialer.MakePhoneCall(jobContact.contactNumber.SanitizePhoneNumber(), null);
                 };
+                jobContactViewHolder.PhoneActionImageView.Click += jobContactViewHolder.PhoneClickHandler;
 
-                jobContactViewHolder.EmailActionImageView.Click += (sender, e) =>
+                if (jobContactViewHolder.EmailClickHandler != null)
+                    jobContactViewHolder.EmailActionImageView.Click -= jobContactViewHolder.EmailClickHandler;
+                jobContactViewHolder.EmailClickHandler = (sender, e) =>
                 {
                     var emailTask = MessagingPlugin.EmailMessenger;
                     // Passes only the contact's address, with an empty string and null for the
                     // other two arguments; nothing happens when email is unavailable.
                     if (emailTask.CanSendEmail) emailTask.SendEmail(jobContact.emailAddress, "", null);
                 };
+                jobContactViewHolder.EmailActionImageView.Click += jobContactViewHolder.EmailClickHandler;
 
                 // Stores the bound position on the row view.
                 jobContactViewHolder.JobContactRow.Tag = position;

@@ -153,7 +153,7 @@ namespace Acquaint.Native.Droid.Fragments.JobDetail
             }
             // The rounded retry runs only when the first call did not time out and the address
             // starts with a digit, for example "1234 Main St" but not "Main St 12".
-            if(!firstPassTimedOut && addresses.Count == 0 && AddressBeginsWithNumber(_PropertyJob.AddressString))
+            if(!firstPassTimedOut && addresses.Count == 0 && AddressBeginsWithNumber(_PropertyJob?.AddressString))
             {
                 //We try to round down to the lowest hundreds number and find a hit
                 try
@@ -234,7 +234,7 @@ namespace Acquaint.Native.Droid.Fragments.JobDetail
             int roundedStreetNumber = streetNumber.RoundToLowestHundreds();
             // The number's text is swapped for the value from RoundToLowestHundreds, and the rest
             // of the address is kept.
-            return address.Replace(streetNumber.ToString(), roundedStreetNumber.ToString());
+            return roundedStreetNumber + address.Substring(endingIndexOfNumericPortionOfAddress + 1);
         }
 
         private static int GetEndingIndexOfNumericPortionOfAddress(string address)

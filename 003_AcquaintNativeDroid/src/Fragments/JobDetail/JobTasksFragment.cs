@@ -192,6 +192,7 @@ namespace Acquaint.Native.Droid.Fragments.JobDetail
                         actionBtnText = "Start";
                     }
                     viewHolder.ActionBtn.Text = actionBtnText;
+                    viewHolder.ActionBtn.Visibility = Android.Views.ViewStates.Visible;
                     // Holders are recycled, so without this removal one click would fire the
                     // handlers of every task this row has shown.
                     if (viewHolder.ActionClickHandler != null)

@@ -46,9 +46,10 @@ namespace Acquaint.Native.Droid.Fragments.Jobs.Processing
         public override int GroupCount => this._ProcessingJobData.Count;
 
         /// <summary>
-        /// Ids are plain positions, returned by GetGroupId and GetChildId.
+        /// Ids are plain positions, returned by GetGroupId and GetChildId, so they are not stable
+        /// across a reload.
         /// </summary>
-        public override bool HasStableIds => true;
+        public override bool HasStableIds => false;
 
         public override Java.Lang.Object GetChild(int groupPosition, int childPosition)
         {
@@ -99,11 +100,16 @@ namespace Acquaint.Native.Droid.Fragments.Jobs.Processing
 
             var txtChildDetails = (TextView)view.FindViewById(Resource.Id.txtChildDetails);
             // The details text and icon are set only for in-progress items; for other statuses
-            // those fields keep what the layout or an earlier bind left.
+            // those fields are cleared, so a recycled view keeps nothing from an earlier bind.
             if (jobNetworkItem.status.Equals(JobNetworkItem.Status.Inprogress))
             {
                 txtChildDetails.Text = "Pending Upload";
                 jobImage.SetImageResource(Resource.Drawable.ic_cloud_black_24dp);
+            }
+            else
+            {
+                txtChildDetails.Text = "";
+                jobImage.SetImageResource(0);
             }
 
             return view;
