@@ -73,7 +73,7 @@ namespace Android.Widget
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         /// <summary>What the view shows: "drawable/NAME", "file:PATH", "url:URL" or a bitmap size.</summary>
         public string ImageSource { get; internal set; }
-        public void SetImageResource(int resId) => ImageSource = "drawable/" + ResourceTable.Name(resId);
+        public void SetImageResource(int resId) => ImageSource = resId == 0 ? null : "drawable/" + ResourceTable.Name(resId);
         internal override string Describe() => ImageSource == null ? "image: none" : "image: " + ImageSource;
     }
 
