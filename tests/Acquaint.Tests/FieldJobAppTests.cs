@@ -138,6 +138,16 @@ namespace Acquaint.Tests
             Assert.Contains("title_image TextView \"Kitchen\"", list);
             var thumb = System.Text.RegularExpressions.Regex.Match(list, @"file:(\S+)_thumb\.jpg 400x200").Groups[1].Value;
             Assert.True(File.Exists(thumb + ".jpg") && File.Exists(thumb + "_thumb.jpg"));
+            // A retake, then back: the capture screen takes photos again, and the replaced photo's editor is gone.
+            DeviceHost.Execute("tap fab_edit 0");
+            DeviceHost.Execute("tap RetakeBtn");
+            Shows("cameraStreamView MJpegView playing");
+            DeviceHost.Execute("tap btn_take_picture");
+            Shows("activity: Edit360PhotoActivity");
+            DeviceHost.Execute("back");
+            Assert.Contains("btn_take_picture Button \"Take Photo\"", Shows("cameraStreamView MJpegView playing"));
+            DeviceHost.Execute("back");
+            Shows("activity: PropertyImageListActivity", "title_image TextView \"Kitchen\"");
             DeviceHost.Execute("tap fab_delete 0");
             DeviceHost.Execute("dialog Delete");
             var screen = Wait.ForScreen(DeviceHost.Execute, s => !s.Contains("title_image"), "no photo row");
@@ -159,9 +169,13 @@ namespace Acquaint.Tests
             var edit = Shows("Name TextView \"To hall\"");
             Assert.Contains("Name TextView \"To hall\"", edit);
             Assert.Contains("NoHotspots LinearLayout gone", edit);
+            DeviceHost.Execute("tap EditActionBtn");
+            Shows("activity: PhotoHotspotActivity");
+            DeviceHost.Execute("back");
+            Shows("activity: Edit360PhotoActivity", "Name TextView \"To hall\"");
             DeviceHost.Execute("tap DeleteActionBtn");
             DeviceHost.Execute("dialog Delete");
-            Assert.Contains("Hotspots LinearLayout gone", Shows("Hotspots LinearLayout gone"));
+            Assert.DoesNotContain("Delete?", Shows("Hotspots LinearLayout gone")); // one tap, one dialog
         }
 
         [Fact]

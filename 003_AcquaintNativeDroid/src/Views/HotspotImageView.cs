@@ -1,5 +1,5 @@
 /*
- * A custom view that draws a job image at the top left: the thumbnail file if one is set,
+ * A custom view that draws a job image at the top left: the thumbnail file if it decodes,
  * otherwise the Camera drawable. It marks each stored hotspot with an orange filled circle of
  * radius 20. When a finger lifts, it looks for a hotspot within that radius of the touch, or
  * builds a new one at the touch point. The new one carries the size of the last drawn canvas. The
@@ -80,7 +80,7 @@ namespace Acquaint.Native.Droid.Views
                 {
                     bitmap = BitmapFactory.DecodeFile(_JobImage.thumbnailAbsolutePathName);
                 }
-                else
+                if (bitmap == null)
                 {
                     bitmap = BitmapFactory.DecodeResource(Context.Resources, Resource.Drawable.Camera);
                 }
@@ -127,9 +127,9 @@ namespace Acquaint.Native.Droid.Views
             switch (e.Action)
             {
                 case MotionEventActions.Up:
-                    // When the image has no full-size path, the tap is consumed without building
-                    // or reporting any hotspot.
-                    if (string.IsNullOrEmpty(_JobImage.absolutePathName))
+                    // When no image is set yet or it has no full-size path, the tap is consumed
+                    // without building or reporting any hotspot.
+                    if (_JobImage == null || string.IsNullOrEmpty(_JobImage.absolutePathName))
                     {
                         return true;
                     }

@@ -292,7 +292,7 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             alert.SetTitle("Could not connect to camera");
             alert.SetMessage("Ensure you have a network connection, and that a valid backend service URL is present in the app settings.");
             alert.SetNegativeButton("OK", (senderAlert, args) => { });
-            alert.Show();
+            RunOnUiThread(() => { alert.Show(); });
         }
 
         /// <summary>
@@ -475,12 +475,23 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             public void OnCompleted()
             {
                 _Activity.RunOnUiThread(() => { _Activity.ShowDownloadingPhotoProgress(); });
-                ImageData imageData = _ObvavelCameraService.GetImage(_LatestCapturedFileId, this);
-                _Activity.RunOnUiThread(() => { _Activity.ShowSavingPhotoProgress(); });
+                ImageData imageData;
+                JobImage savedImage;
+                try
+                {
+                    imageData = _ObvavelCameraService.GetImage(_LatestCapturedFileId, this);
+                    _Activity.RunOnUiThread(() => { _Activity.ShowSavingPhotoProgress(); });
 
-                // Result blocks until the asynchronous save finishes; if it fails, its exception
-                // surfaces wrapped in an AggregateException.
-                var savedImage = _ImageService.SaveImage(imageData.GetRawData(), true).Result;
+                    // Result blocks until the asynchronous save finishes; if it fails, its exception
+                    // surfaces wrapped in an AggregateException.
+                    savedImage = _ImageService.SaveImage(imageData.GetRawData(), true).Result;
+                }
+                catch (Exception e)
+                {
+                    // A failed download or save ends the capture as a camera error does.
+                    OnError(e.Message);
+                    return;
+                }
                 savedImage.roll = imageData.Roll.DoubleValue();
                 savedImage.pitch = imageData.Pitch.DoubleValue();
                 savedImage.yaw = imageData.Yaw.DoubleValue();
@@ -489,6 +500,7 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
                 _Activity.RunOnUiThread(() => {
                     _CameraStreamView.StopPlay();
                     _Activity.DismissCapturingPhotoProgress();
+                    _Activity._CaptureBtn.Enabled = true;
                     // Opens the edit screen for the image that was just saved, keyed by its tmpID.
                     _Activity.StartActivity(GetEditPhotoIntent(savedImage));
                 });
@@ -504,14 +516,15 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             }
 
             /// <summary>
-            /// The error message is not shown to the user; the preview stops and the spinner
-            /// closes.
+            /// The error message is not shown to the user; the preview stops, the spinner
+            /// closes and the capture button is enabled again.
             /// </summary>
             public void OnError(string errorMessage)
             {
                 _Activity.RunOnUiThread(() => {
                     _CameraStreamView.StopPlay();
                     _Activity.DismissCapturingPhotoProgress();
+                    _Activity._CaptureBtn.Enabled = true;
                 });
             }
 

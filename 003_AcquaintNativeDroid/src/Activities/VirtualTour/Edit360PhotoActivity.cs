@@ -140,11 +140,19 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             // The loop runs from the last index down to 0 and assigns on every match. If several
             // images share the ID, the one at the lowest index is kept; for matches at 4 and 1,
             // index 1 wins.
+            _JobImage = null;
             for(int i = _JobTask.images.Count - 1; i >=0 ; i--){
                 if (_JobTask.images[i].tmpID.Equals(_JobTaskImageTmpID))
                 {
                     _JobImage = _JobTask.images[i];
                 }
+            }
+            // A retake replaces the image under a new tmpID, so this screen, left open for the
+            // replaced one, closes instead of editing and saving it again.
+            if (_JobImage == null)
+            {
+                Finish();
+                return;
             }
 
             _ConfirmPhotoNameField           = _MainLayout.InflateAndBindEditText(Resource.Id.ConfirmPhotoNameField, _JobImage.name);
@@ -269,6 +277,11 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             public ImageViewAsync ImageView { get; }
             public Button EditActionBtn { get; }
             public Button DeleteActionBtn { get; }
+            /// <summary>
+            /// The click handlers of the latest bind, removed before a rebind attaches new ones.
+            /// </summary>
+            public EventHandler EditClick;
+            public EventHandler DeleteClick;
             
             public HotspotViewHolder(View itemView) : base(itemView) {
                 HotspotRow = itemView;
@@ -361,8 +374,10 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
                 
                 // The handlers close over this bind's hotspot, so each click acts on the hotspot
                 // bound at that moment. They are attached only after the awaited image load above
-                // has finished.
-                viewHolder.EditActionBtn.Click          += (sender, e) => {
+                // has finished, and replace those of the row's previous bind.
+                viewHolder.EditActionBtn.Click          -= viewHolder.EditClick;
+                viewHolder.DeleteActionBtn.Click        -= viewHolder.DeleteClick;
+                viewHolder.EditClick                    = (sender, e) => {
                     // A click that arrives after the activity is destroyed does nothing, which
                     // avoids starting an activity or showing a dialog from a dead context.
                     if (!_Activity.IsDestroyed)
@@ -375,7 +390,7 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
                         _Activity.StartActivity(photoHotspotIntent);
                     }
                 };
-                viewHolder.DeleteActionBtn.Click          += (sender, e) => {
+                viewHolder.DeleteClick                  = (sender, e) => {
                     if (!_Activity.IsDestroyed)
                     {
                         var alert = new Android.App.AlertDialog.Builder(_Activity);
@@ -398,6 +413,8 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
                         });
                     }
                 };
+                viewHolder.EditActionBtn.Click          += viewHolder.EditClick;
+                viewHolder.DeleteActionBtn.Click        += viewHolder.DeleteClick;
 
                 // The row's Tag records its bound position.
                 viewHolder.HotspotRow.Tag = position;
@@ -411,11 +428,11 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             }
 
             /// <summary>
-            /// A null hotspot list counts as zero rows, which keeps the binding above from indexing
-            /// a stale list.
+            /// No image yet, before OnResume's fetch completes, or a null hotspot list counts as
+            /// zero rows, which keeps the binding above from indexing a stale list.
             /// </summary>
             int GetItemCount(){
-                if (_JobImage.hotspots == null)
+                if (_JobImage == null || _JobImage.hotspots == null)
                 {
                     return 0;
                 }
