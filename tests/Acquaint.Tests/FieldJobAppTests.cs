@@ -145,6 +145,16 @@ namespace Acquaint.Tests
             DeviceHost.Execute("tap fab_edit 0");
             Shows("activity: Edit360PhotoActivity");
             Assert.Contains("activity: PropertyImageListActivity", DeviceHost.Execute("back")); // one tap opened one editor
+            // A retake, then back: the capture screen takes photos again, and the replaced photo's editor is gone.
+            DeviceHost.Execute("tap fab_edit 0");
+            DeviceHost.Execute("tap RetakeBtn");
+            Shows("cameraStreamView MJpegView playing");
+            DeviceHost.Execute("tap btn_take_picture");
+            Shows("activity: Edit360PhotoActivity");
+            DeviceHost.Execute("back");
+            Assert.Contains("btn_take_picture Button \"Take Photo\"", Shows("cameraStreamView MJpegView playing"));
+            DeviceHost.Execute("back");
+            Shows("activity: PropertyImageListActivity", "title_image TextView \"Kitchen\"");
             DeviceHost.Execute("tap fab_delete 0");
             DeviceHost.Execute("dialog Delete");
             var screen = Wait.ForScreen(DeviceHost.Execute, s => !s.Contains("title_image"), "no photo row");
@@ -167,6 +177,10 @@ namespace Acquaint.Tests
             var edit = Shows("Name TextView \"To hall\"", "JobImage ImageViewAsync image: file:");
             Assert.Contains("Name TextView \"To hall\"", edit);
             Assert.Contains("NoHotspots LinearLayout gone", edit);
+            DeviceHost.Execute("tap EditActionBtn");
+            Shows("activity: PhotoHotspotActivity");
+            DeviceHost.Execute("back");
+            Shows("activity: Edit360PhotoActivity", "Name TextView \"To hall\"");
             // Retaking the bath photo leaves the kitchen's hotspot linked to the hall.
             var hall = System.Text.RegularExpressions.Regex.Match(edit, @"JobImage ImageViewAsync image: (\S+)").Groups[1].Value;
             DeviceHost.Execute("back");
@@ -182,7 +196,7 @@ namespace Acquaint.Tests
             Assert.Contains(hall, Shows("Name TextView \"To hall\"", "JobImage ImageViewAsync image: file:"));
             DeviceHost.Execute("tap DeleteActionBtn");
             DeviceHost.Execute("dialog Delete");
-            Assert.Contains("Hotspots LinearLayout gone", Shows("Hotspots LinearLayout gone"));
+            Assert.DoesNotContain("Delete?", Shows("Hotspots LinearLayout gone")); // one tap, one dialog
         }
 
         [Fact]
