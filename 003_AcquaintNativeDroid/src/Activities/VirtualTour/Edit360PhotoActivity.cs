@@ -280,8 +280,8 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             /// <summary>
             /// The click handlers of the latest bind, removed before a rebind attaches new ones.
             /// </summary>
-            public EventHandler EditClick;
-            public EventHandler DeleteClick;
+            public EventHandler EditClick { get; set; }
+            public EventHandler DeleteClick { get; set; }
             
             public HotspotViewHolder(View itemView) : base(itemView) {
                 HotspotRow = itemView;
