@@ -59,7 +59,8 @@ namespace Acquaint.Tests
         public void NameSearchListsMatchesOnTheMapAndShowsNoResultForNone()
         {
             var entry = new StringContent("{\"name\":\"مستشفى دار الشفاء\",\"type\":\"hospital\"}", Encoding.UTF8, "application/json"); // no coordinates
-            new HttpClient().PostAsync("http://localhost:" + directory.Port + "/wp-json/wp/v2/entity/", entry).Result.EnsureSuccessStatusCode();
+            using var client = new HttpClient();
+            client.PostAsync("http://localhost:" + directory.Port + "/wp-json/wp/v2/entity/", entry).Result.EnsureSuccessStatusCode();
             app.Execute("tap searchbar_txt");
             app.Execute("type name_txt دار");
             app.Execute("tap search_btn");

@@ -75,6 +75,15 @@ namespace Acquaint.Tests
             return Shows("title_image TextView \"" + name + "\"", "_thumb.jpg 400x200");
         }
 
+        // From a photo's editor: a new picture in its place, up to the new picture's editor.
+        static void Retake()
+        {
+            DeviceHost.Execute("tap RetakeBtn");
+            Shows("cameraStreamView MJpegView playing");
+            DeviceHost.Execute("tap btn_take_picture");
+            Shows("activity: Edit360PhotoActivity");
+        }
+
         // Up from the photo list to the job, finish its only task: the job is complete and queued.
         void CompleteJob()
         {
@@ -147,10 +156,7 @@ namespace Acquaint.Tests
             Assert.Contains("activity: PropertyImageListActivity", DeviceHost.Execute("back")); // one tap opened one editor
             // A retake, then back: the capture screen takes photos again, and the replaced photo's editor is gone.
             DeviceHost.Execute("tap fab_edit 0");
-            DeviceHost.Execute("tap RetakeBtn");
-            Shows("cameraStreamView MJpegView playing");
-            DeviceHost.Execute("tap btn_take_picture");
-            Shows("activity: Edit360PhotoActivity");
+            Retake();
             DeviceHost.Execute("back");
             Assert.Contains("btn_take_picture Button \"Take Photo\"", Shows("cameraStreamView MJpegView playing"));
             DeviceHost.Execute("back");
@@ -186,10 +192,7 @@ namespace Acquaint.Tests
             DeviceHost.Execute("back");
             DeviceHost.Execute("tap fab_edit 2");
             Shows("ConfirmPhotoNameField EditText \"Bath\"");
-            DeviceHost.Execute("tap RetakeBtn");
-            Shows("cameraStreamView MJpegView playing");
-            DeviceHost.Execute("tap btn_take_picture");
-            Shows("activity: Edit360PhotoActivity");
+            Retake();
             DeviceHost.Execute("tap SaveBtn");
             Shows("activity: PropertyImageListActivity");
             DeviceHost.Execute("tap fab_edit 0");
