@@ -268,8 +268,7 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             {
                 // The raw response body is wrapped as an MJPEG stream and handed to the view that
                 // draws its frames.
-                var MJpegInputStream = new MJpegInputStream(responseBodyStream);
-                _CameraStreamView.SetSource(MJpegInputStream);
+                _CameraStreamView.SetSource(new MJpegInputStream(responseBodyStream));
             }
             else
             {
