@@ -81,8 +81,7 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             _Adapter = new HotspotCollectionAdapter(this);
             
             var HotspotCollection = (RecyclerView)_MainLayout.FindViewById(Resource.Id.HotspotCollection);
-            var LayoutManager = new LinearLayoutManager(this);
-            HotspotCollection.SetLayoutManager(LayoutManager);
+            HotspotCollection.SetLayoutManager(new LinearLayoutManager(this));
             HotspotCollection.SetAdapter(_Adapter);
             
             _RetakeBtn              = FindViewById<Button>(Resource.Id.RetakeBtn);
@@ -330,8 +329,7 @@ namespace Acquaint.Native.Droid.Activities.VirtualTour
             public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
             {
                 // attachToRoot is false because RecyclerView adds the row to the parent itself.
-                var vg = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.Hotspot, parent, false);          
-                return new HotspotViewHolder(vg);
+                return new HotspotViewHolder(LayoutInflater.From(parent.Context).Inflate(Resource.Layout.Hotspot, parent, false));
             }
 
             /// <summary>
