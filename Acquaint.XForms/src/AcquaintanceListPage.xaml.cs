@@ -1,6 +1,6 @@
 /*
  * Runs a directory search page. A service tile or the separate search page fills the shared
- * search_criteria object sc. OnAppearing and the tile handler x1_Clicked then call search.
+ * search_criteria object sc. OnAppearing and the tile handler ServiceTile_Clicked then call search.
  * search_API turns sc into a query string, fetches JSON over HTTP and deserializes it into
  * myhospitals. Setting listmapview shows the same myhospitals either as a list or as map pins
  * through SetupMap. The is_result and listmapview setters decide whether the list, map, no-result
@@ -393,7 +393,7 @@ namespace Acquaint.XForms
 
         /// <summary>
         /// Writes a fresh fix into sc.search_postion. If GPS is unavailable or disabled, it alerts
-        /// and returns, leaving the previous coordinates untouched; x1_Clicked then skips the
+        /// and returns, leaving the previous coordinates untouched; ServiceTile_Clicked then skips the
         /// search while they are still 0,0. Timeouts after 5 seconds and other errors are caught
         /// and shown in an alert.
         /// </summary>
@@ -720,7 +720,7 @@ namespace Acquaint.XForms
         /// and switch to position mode before the GPS fetch and search. The donor tile asks for
         /// blood type and region and then searches by state.
         /// </summary>
-        async void x1_Clicked(object sender, EventArgs e)
+        async void ServiceTile_Clicked(object sender, EventArgs e)
         {
 
             var img = (Image)sender;
