@@ -760,36 +760,36 @@ namespace Acquaint.XForms
             // Position mode is turned on before the tile checks; only the donor branch turns it
             // back off.
             sc.is_search_postion = true;
-            bool f = false;
-            bool f2 = false;
+            bool service_chosen = false;
+            bool donor_search = false;
             if (src.File == "ambulance.png")
             {
                 sc.search_service = "Ambulance";
                 sc.search_name = null;
-                f = true;
+                service_chosen = true;
             }
             if (src.File == "cherity.png")
             {
                 sc.search_service = "Charity";
                 sc.search_name = null;
-                f = true;
+                service_chosen = true;
             }
             if (src.File == "medicine.png")
             {
                 sc.search_service = "pharmacy";
                 sc.search_name = null;
-                f = true;
+                service_chosen = true;
             }
             if (src.File == "hospital.png")
             {
                 sc.search_service = "hospital";
                 sc.search_name = null;
-                f = true;
+                service_chosen = true;
             }
 
             if (src.File == "bloodgive.png")
             {
-                // f marks that a service was chosen; f2 marks a donor search that needs no
+                // service_chosen marks that a service was chosen; donor_search marks a donor search that needs no
                 // coordinates.
                 myblood_typelist = SeedData_search.Get_blood_type();
 
@@ -872,9 +872,9 @@ namespace Acquaint.XForms
                 {
                     sc.search_service = "bloodgive";
                     sc.search_name = null;
-                    f = true;
+                    service_chosen = true;
                     sc.is_search_postion = false;
-                    f2 = true;
+                    donor_search = true;
                     myZones = null;
                 }
                 else
@@ -884,15 +884,15 @@ namespace Acquaint.XForms
 
             }
 
-            // A GPS fix is requested even for donor searches, although f2 skips the coordinate
+            // A GPS fix is requested even for donor searches, although donor_search skips the coordinate
             // check below.
             await GetGPSLocation();
-            if ((sc.search_postion != null && f == true && sc.is_search_postion == true) ||
-                (f2))
+            if ((sc.search_postion != null && service_chosen == true && sc.is_search_postion == true) ||
+                (donor_search))
             {
                 // Service searches run only when both coordinates are non-zero; donor searches run
                 // regardless.
-                if (sc.search_postion.landitude != 0 && sc.search_postion.longitude != 0 || f2)
+                if (sc.search_postion.landitude != 0 && sc.search_postion.longitude != 0 || donor_search)
                 {
                     await search();
 
