@@ -245,9 +245,7 @@ namespace Acquaint.XForms
                         // Parsing runs on a pool thread through Task.Run. search_API later turns
                         // the parsed value back into text with ToString and deserializes it again
                         // with Newtonsoft into Entity objects.
-                        JsonValue jsonDoc = await Task.Run(() =>  JsonObject.Load(stream));
-
-                        return jsonDoc;
+                        return await Task.Run(() =>  JsonObject.Load(stream));
                     }
                 }
             }
@@ -304,7 +302,7 @@ namespace Acquaint.XForms
 
                     // A tapped pin is matched to results by name against its label. Every result
                     // whose name equals that label pushes its own detail page.
-                    EventHandler x = delegate (object sender, EventArgs args)
+                    pin.Clicked += delegate (object sender, EventArgs args)
                     {
                         foreach (var myhospital1 in myhospitals)
                         {
@@ -318,7 +316,6 @@ namespace Acquaint.XForms
                         }
 
                     };
-                    pin.Clicked += x;
 
                     AcquaintanceMap.Pins.Add(pin);
                 }
@@ -845,8 +842,7 @@ namespace Acquaint.XForms
                 Object obj = search.search_blood_type;
                 // Blood type is chosen from an action sheet; a null selection ends the handler
                 // without searching.
-                string myblood = await DisplayActionSheet("اختار فصيله الدم", "الغاء البحث", null, myblood_type);
-                search.search_blood_type = myblood;
+                search.search_blood_type = await DisplayActionSheet("اختار فصيله الدم", "الغاء البحث", null, myblood_type);
                 search = null;
 
                 if (sc.search_blood_type != null)
@@ -859,8 +855,7 @@ namespace Acquaint.XForms
                     obj = search.search_state;
                     // Region is chosen from the Arabic zone list; a null choice below ends the
                     // handler.
-                    string mystat1 = await DisplayActionSheet("اختارالمنطقه", "الغاء البحث", null, myZones);
-                    search.search_state = mystat1;
+                    search.search_state = await DisplayActionSheet("اختارالمنطقه", "الغاء البحث", null, myZones);
                     search = null;
 
                 }
