@@ -568,7 +568,7 @@ namespace Acquaint.Data
             // الريش,Abu feathers, أسوان,Aswan ," gives p[4] "Aswan " and p[5] "". Ids have gaps
             // between governorates, so they cannot be used as list positions. Some English names
             // carry escaped zero-width characters, which stay in the parsed value.
-            var peopleArray = new[]
+            var cityRows = new[]
 {
 "2,كل أسوان,All Aswan, أسوان,Aswan,مدينه",
 "3,ابو الريش,Abu feathers, أسوان,Aswan ,",
@@ -987,7 +987,7 @@ namespace Acquaint.Data
             // trimming becomes null, not "". Fields 2 and 1 are mapped to City_Name and
             // City_Name_Ar by position, so changing the column order in the rows changes which
             // property gets which name.
-            var peopleEN = peopleArray
+            var cities = cityRows
                 .Select(p => p.Split(','))
                 .Select(p => new city
                 {
@@ -1001,7 +1001,7 @@ namespace Acquaint.Data
                 .ToList();
             // ToList runs the projection at once, so a parse error surfaces inside this method and
             // not later when the caller enumerates.
-            return peopleEN;
+            return cities;
         }
     }
 }
