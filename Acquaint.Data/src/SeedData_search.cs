@@ -17,18 +17,18 @@ namespace Acquaint.Data
         /// </summary>
         public static IEnumerable<string> Get_search()
         {
-            var projects = new List<string>();
+            var suggestions = new List<string>();
 
 
             // Insertion order is the order callers get when they enumerate, so add new suggestions
             // where they should appear in the list.
-            projects.Add("مستشفى");
-            projects.Add("حضانه");
-            projects.Add("جمعيه خيره");
-            projects.Add("الاستقبال");
-            projects.Add("عنايه مركزه");
+            suggestions.Add("مستشفى");
+            suggestions.Add("حضانه");
+            suggestions.Add("جمعيه خيره");
+            suggestions.Add("الاستقبال");
+            suggestions.Add("عنايه مركزه");
 
-            return projects;
+            return suggestions;
         }
 
 
@@ -40,42 +40,42 @@ namespace Acquaint.Data
         /// </summary>
         public static IList<service> Get_service_list()
         {
-            var projects = new List<service>();
+            var services = new List<service>();
 
 
             // Each entry is built with an object initializer, so any service property not listed
             // here keeps the default of its type.
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 1,
                 service_name = "hospital",
                 service_name_ar = "مستشفى"
             });
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 2,
                 service_name = "Ambulance",
                 service_name_ar = "أسعاف"
             });
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 3,
                 service_name = "pharmacy",
                 service_name_ar = "صيدليه"
             });
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 4,
                 service_name = "Charity",
                 service_name_ar = "جمعيه خيريه"
             });
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 5,
                 service_name = "bloodgive",
                 service_name_ar = "متبرعون الدم"
             });
-            return projects;
+            return services;
         }
 
         /// <summary>
@@ -84,35 +84,35 @@ namespace Acquaint.Data
         /// </summary>
         public static IList<blood_type> Get_blood_type()
         {
-            var projects = new List<blood_type>();
+            var bloodTypes = new List<blood_type>();
 
 
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 1,
                 blood_type_name = "hospital"
             });
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 2,
                 blood_type_name = "Ambulance"
             });
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 3,
                 blood_type_name = "pharmacy"
             });
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 4,
                 blood_type_name = "Charity"
             });
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 4,
                 blood_type_name = "bloodgive"
             });
-            return projects;
+            return bloodTypes;
         }
 
 
