@@ -1,4 +1,4 @@
-// Store of items of type T keyed by K, as the data sources implement it and 003's services call it.
+// Store of items of type T keyed by K, as the data sources implement it and Acquaint.Native.Droid's services call it.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
