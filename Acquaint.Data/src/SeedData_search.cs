@@ -17,18 +17,18 @@ namespace Acquaint.Data
         /// </summary>
         public static IEnumerable<string> Get_search()
         {
-            var projects = new List<string>();
+            var suggestions = new List<string>();
 
 
             // Insertion order is the order callers get when they enumerate, so add new suggestions
             // where they should appear in the list.
-            projects.Add("مستشفى");
-            projects.Add("حضانه");
-            projects.Add("جمعيه خيره");
-            projects.Add("الاستقبال");
-            projects.Add("عنايه مركزه");
+            suggestions.Add("مستشفى");
+            suggestions.Add("حضانه");
+            suggestions.Add("جمعيه خيره");
+            suggestions.Add("الاستقبال");
+            suggestions.Add("عنايه مركزه");
 
-            return projects;
+            return suggestions;
         }
 
 
@@ -40,42 +40,42 @@ namespace Acquaint.Data
         /// </summary>
         public static IList<service> Get_service_list()
         {
-            var projects = new List<service>();
+            var services = new List<service>();
 
 
             // Each entry is built with an object initializer, so any service property not listed
             // here keeps the default of its type.
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 1,
                 service_name = "hospital",
                 service_name_ar = "مستشفى"
             });
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 2,
                 service_name = "Ambulance",
                 service_name_ar = "أسعاف"
             });
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 3,
                 service_name = "pharmacy",
                 service_name_ar = "صيدليه"
             });
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 4,
                 service_name = "Charity",
                 service_name_ar = "جمعيه خيريه"
             });
-            projects.Add(new service()
+            services.Add(new service()
             {
                 service_id = 5,
                 service_name = "bloodgive",
                 service_name_ar = "متبرعون الدم"
             });
-            return projects;
+            return services;
         }
 
         /// <summary>
@@ -84,35 +84,35 @@ namespace Acquaint.Data
         /// </summary>
         public static IList<blood_type> Get_blood_type()
         {
-            var projects = new List<blood_type>();
+            var bloodTypes = new List<blood_type>();
 
 
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 1,
                 blood_type_name = "hospital"
             });
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 2,
                 blood_type_name = "Ambulance"
             });
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 3,
                 blood_type_name = "pharmacy"
             });
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 4,
                 blood_type_name = "Charity"
             });
-            projects.Add(new blood_type()
+            bloodTypes.Add(new blood_type()
             {
                 blood_type_ID = 4,
                 blood_type_name = "bloodgive"
             });
-            return projects;
+            return bloodTypes;
         }
 
 
@@ -568,7 +568,7 @@ namespace Acquaint.Data
             // الريش,Abu feathers, أسوان,Aswan ," gives p[4] "Aswan " and p[5] "". Ids have gaps
             // between governorates, so they cannot be used as list positions. Some English names
             // carry escaped zero-width characters, which stay in the parsed value.
-            var peopleArray = new[]
+            var cityRows = new[]
 {
 "2,كل أسوان,All Aswan, أسوان,Aswan,مدينه",
 "3,ابو الريش,Abu feathers, أسوان,Aswan ,",
@@ -987,7 +987,7 @@ namespace Acquaint.Data
             // trimming becomes null, not "". Fields 2 and 1 are mapped to City_Name and
             // City_Name_Ar by position, so changing the column order in the rows changes which
             // property gets which name.
-            var peopleEN = peopleArray
+            var cities = cityRows
                 .Select(p => p.Split(','))
                 .Select(p => new city
                 {
@@ -1001,7 +1001,7 @@ namespace Acquaint.Data
                 .ToList();
             // ToList runs the projection at once, so a parse error surfaces inside this method and
             // not later when the caller enumerates.
-            return peopleEN;
+            return cities;
         }
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Runs a directory search page. A service tile or the separate search page fills the shared
- * search_criteria object sc. OnAppearing and the tile handler x1_Clicked then call search.
+ * search_criteria object sc. OnAppearing and the tile handler ServiceTile_Clicked then call search.
  * search_API turns sc into a query string, fetches JSON over HTTP and deserializes it into
  * myhospitals. Setting listmapview shows the same myhospitals either as a list or as map pins
  * through SetupMap. The is_result and listmapview setters decide whether the list, map, no-result
@@ -245,9 +245,7 @@ namespace Acquaint.XForms
                         // Parsing runs on a pool thread through Task.Run. search_API later turns
                         // the parsed value back into text with ToString and deserializes it again
                         // with Newtonsoft into Entity objects.
-                        JsonValue jsonDoc = await Task.Run(() =>  JsonObject.Load(stream));
-
-                        return jsonDoc;
+                        return await Task.Run(() =>  JsonObject.Load(stream));
                     }
                 }
             }
@@ -304,7 +302,7 @@ namespace Acquaint.XForms
 
                     // A tapped pin is matched to results by name against its label. Every result
                     // whose name equals that label pushes its own detail page.
-                    EventHandler x = delegate (object sender, EventArgs args)
+                    pin.Clicked += delegate (object sender, EventArgs args)
                     {
                         foreach (var myhospital1 in myhospitals)
                         {
@@ -318,7 +316,6 @@ namespace Acquaint.XForms
                         }
 
                     };
-                    pin.Clicked += x;
 
                     AcquaintanceMap.Pins.Add(pin);
                 }
@@ -393,7 +390,7 @@ namespace Acquaint.XForms
 
         /// <summary>
         /// Writes a fresh fix into sc.search_postion. If GPS is unavailable or disabled, it alerts
-        /// and returns, leaving the previous coordinates untouched; x1_Clicked then skips the
+        /// and returns, leaving the previous coordinates untouched; ServiceTile_Clicked then skips the
         /// search while they are still 0,0. Timeouts after 5 seconds and other errors are caught
         /// and shown in an alert.
         /// </summary>
@@ -720,7 +717,7 @@ namespace Acquaint.XForms
         /// and switch to position mode before the GPS fetch and search. The donor tile asks for
         /// blood type and region and then searches by state.
         /// </summary>
-        async void x1_Clicked(object sender, EventArgs e)
+        async void ServiceTile_Clicked(object sender, EventArgs e)
         {
 
             var img = (Image)sender;
@@ -760,36 +757,36 @@ namespace Acquaint.XForms
             // Position mode is turned on before the tile checks; only the donor branch turns it
             // back off.
             sc.is_search_postion = true;
-            bool f = false;
-            bool f2 = false;
+            bool service_chosen = false;
+            bool donor_search = false;
             if (src.File == "ambulance.png")
             {
                 sc.search_service = "Ambulance";
                 sc.search_name = null;
-                f = true;
+                service_chosen = true;
             }
             if (src.File == "cherity.png")
             {
                 sc.search_service = "Charity";
                 sc.search_name = null;
-                f = true;
+                service_chosen = true;
             }
             if (src.File == "medicine.png")
             {
                 sc.search_service = "pharmacy";
                 sc.search_name = null;
-                f = true;
+                service_chosen = true;
             }
             if (src.File == "hospital.png")
             {
                 sc.search_service = "hospital";
                 sc.search_name = null;
-                f = true;
+                service_chosen = true;
             }
 
             if (src.File == "bloodgive.png")
             {
-                // f marks that a service was chosen; f2 marks a donor search that needs no
+                // service_chosen marks that a service was chosen; donor_search marks a donor search that needs no
                 // coordinates.
                 myblood_typelist = SeedData_search.Get_blood_type();
 
@@ -845,8 +842,7 @@ namespace Acquaint.XForms
                 Object obj = search.search_blood_type;
                 // Blood type is chosen from an action sheet; a null selection ends the handler
                 // without searching.
-                string myblood = await DisplayActionSheet("اختار فصيله الدم", "الغاء البحث", null, myblood_type);
-                search.search_blood_type = myblood;
+                search.search_blood_type = await DisplayActionSheet("اختار فصيله الدم", "الغاء البحث", null, myblood_type);
                 search = null;
 
                 if (sc.search_blood_type != null)
@@ -859,8 +855,7 @@ namespace Acquaint.XForms
                     obj = search.search_state;
                     // Region is chosen from the Arabic zone list; a null choice below ends the
                     // handler.
-                    string mystat1 = await DisplayActionSheet("اختارالمنطقه", "الغاء البحث", null, myZones);
-                    search.search_state = mystat1;
+                    search.search_state = await DisplayActionSheet("اختارالمنطقه", "الغاء البحث", null, myZones);
                     search = null;
 
                 }
@@ -872,9 +867,9 @@ namespace Acquaint.XForms
                 {
                     sc.search_service = "bloodgive";
                     sc.search_name = null;
-                    f = true;
+                    service_chosen = true;
                     sc.is_search_postion = false;
-                    f2 = true;
+                    donor_search = true;
                     myZones = null;
                 }
                 else
@@ -884,15 +879,15 @@ namespace Acquaint.XForms
 
             }
 
-            // A GPS fix is requested even for donor searches, although f2 skips the coordinate
+            // A GPS fix is requested even for donor searches, although donor_search skips the coordinate
             // check below.
             await GetGPSLocation();
-            if ((sc.search_postion != null && f == true && sc.is_search_postion == true) ||
-                (f2))
+            if ((sc.search_postion != null && service_chosen == true && sc.is_search_postion == true) ||
+                (donor_search))
             {
                 // Service searches run only when both coordinates are non-zero; donor searches run
                 // regardless.
-                if (sc.search_postion.landitude != 0 && sc.search_postion.longitude != 0 || f2)
+                if (sc.search_postion.landitude != 0 && sc.search_postion.longitude != 0 || donor_search)
                 {
                     await search();
 
