@@ -10,7 +10,7 @@ namespace AndroidHost
     {
         public static int Main(string[] args)
         {
-            // The app dir holds AndroidManifest.xml and Resources/ (copied to 003's output, which is also this program's).
+            // The app dir holds AndroidManifest.xml and Resources/ (copied to Acquaint.Native.Droid's output, which is also this program's).
             string appDir = args.Length > 0 ? args[0] : AppContext.BaseDirectory;
             if (!File.Exists(Path.Combine(appDir, "AndroidManifest.xml")))
             {

@@ -1,5 +1,5 @@
 # Stand-in for the app's "Hive" backend (Settings.HiveURL), answering the calls made by
-# 003's BaseService, LoginService, JobService and LocationService over users, jobs and
+# Acquaint.Native.Droid's BaseService, LoginService, JobService and LocationService over users, jobs and
 # organisation locations read from a data file. Python 3 standard library only.
 #   python3 hive_server.py --port 8085 --data hive_data.json --state DIR --token-lifetime SECONDS
 #   python3 hive_server.py --hash PASSWORD    (prints a password hash for the data file)
