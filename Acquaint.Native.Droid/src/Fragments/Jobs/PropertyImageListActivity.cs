@@ -192,10 +192,6 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
         public class PropertyImagesCollectionAdapter : RecyclerView.Adapter
         {
             PropertyImageListActivity _Activity;
-            /// <summary>
-            /// Holds the holder most recently returned by OnCreateViewHolder.
-            /// </summary>
-            PropertyImageViewHolder _ViewHolder;
 
             IJobService _JobService;
             /// <summary>
@@ -249,8 +245,7 @@ namespace Acquaint.Native.Droid.Fragments.Jobs
                 var itemView = LayoutInflater.From(parent.Context).
                             Inflate(Resource.Layout.card_job_image, parent, false);
 
-                _ViewHolder = new PropertyImageViewHolder(itemView);
-                return _ViewHolder;
+                return new PropertyImageViewHolder(itemView);
             }
 
             /// <summary>
