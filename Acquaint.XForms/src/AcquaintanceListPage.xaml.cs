@@ -786,8 +786,8 @@ namespace Acquaint.XForms
 
             if (src.File == "bloodgive.png")
             {
-                // service_chosen marks that a service was chosen; donor_search marks a donor search that needs no
-                // coordinates.
+                // service_chosen marks that a service was chosen; donor_search marks a donor search
+                // that needs no coordinates.
                 myblood_typelist = SeedData_search.Get_blood_type();
 
                 string[] myblood_type = { "O+", "O-", "B+", "B-", "A+", "A-", "AB+", "AB-" };
@@ -879,8 +879,8 @@ namespace Acquaint.XForms
 
             }
 
-            // A GPS fix is requested even for donor searches, although donor_search skips the coordinate
-            // check below.
+            // A GPS fix is requested even for donor searches, although donor_search skips the
+            // coordinate check below.
             await GetGPSLocation();
             if ((sc.search_postion != null && service_chosen == true && sc.is_search_postion == true) ||
                 (donor_search))
